@@ -27,6 +27,7 @@ public class GameHubEvents : MonoBehaviour
 		GameHubAI.OnMatchEnded += OnMatchEnded;
 		GameHubAI.OnShowScore+=OnShowScore;
 		GameHubAI.OnMatchDeclined+=OnMatchDeclined;
+		GameHubAI.OnOtherPlayerJoined += OnOtherPlayerJoined;
 	}
 	
 	public virtual void OnShowScore ()

@@ -31,7 +31,8 @@ public class GameListItemAI : MonoBehaviour
 	
 	public virtual void DeleteMatch ()
 	{
-		
+		Game.GameHub.DeleteMatch(MatchID);
+		Destroy(gameObject);
 	}
 		
 	public virtual void SelectGame ()
@@ -43,11 +44,14 @@ public class GameListItemAI : MonoBehaviour
 		 PlayerAI Player = (PlayerAI)t.GetComponent(typeof(PlayerAI));
 		 Player.Reset();
 		}
+		GamesList.Hide();
+		Game.GameHub.OpenMatch(MatchID);
 	}
 	
 	public virtual void SetAvatarForColor (string Color, string PlayerId)
 	{
-		
+		GameObject _avatar = Color == "black" ? TextureBlackAvatar : TextureWhiteAvatar;
+		((UITexture)_avatar.GetComponent(typeof(UITexture))).mainTexture = (Texture2D)Game.GameHub.PhotoTable[PlayerId];
 	}
 	
 	public virtual void Show ()

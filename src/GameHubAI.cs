@@ -1,0 +1,206 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The game's side of the platform's sign-in and turn-based match service. Each static event is
+/// raised when the service reports its happening.
+/// </summary>
+[System.Serializable]
+public class GameHubAI : MonoBehaviour
+{
+  public static event Action OnAuthenticationComplete;
+  public static event Action OnExistingMatchLoaded;
+  public static event Action OnMatchDeclined;
+  public static event Action OnMatchEnded;
+  public static event Action OnNewMatchLoaded;
+  public static event Action OnOtherPlayerJoined;
+  public static event Action OnPicturesLoaded;
+  public static event Action OnShowScore;
+
+  public Hashtable AliasTable = new Hashtable();
+  public bool isAuthenticated;
+  public string LocalPlayerId;
+  public TurnBasedMatch match;
+  public bool MPGameEnded;
+  public bool MultiPlayerGameRunning;
+  public Hashtable PhotoTable = new Hashtable();
+  public string RemotePlayerId;
+
+  public virtual bool IsCurrentPlayersTurn
+  {
+    get { return match != null && match.CurrentParticipant == LocalPlayerId; }
+  }
+
+  public virtual void Start ()
+  {
+    StartCoroutine(Authenticate());
+  }
+
+  /// <summary>
+  /// Sign-in answers in a later frame; without a player it fails and the player stays signed out.
+  /// </summary>
+  public virtual IEnumerator Authenticate ()
+  {
+    yield return null;
+    string _player = TurnBasedService.SignIn();
+    if (_player == null)
+      yield break;
+
+    isAuthenticated = true;
+    LocalPlayerId = _player;
+    LoadPlayer(_player);
+    OnAuthenticationComplete();
+    OnPicturesLoaded();
+  }
+
+  public virtual void LoadPlayer (string PlayerId)
+  {
+    AliasTable[PlayerId] = TurnBasedService.Alias(PlayerId);
+    PhotoTable[PlayerId] = TurnBasedService.LoadPhoto(PlayerId);
+  }
+
+  public virtual string DetermineNextPlayer ()
+  {
+    return RemotePlayerId;
+  }
+
+  public virtual void TakeTurn (byte[] Data, string NextPlayer)
+  {
+    TurnBasedService.TakeTurn(match, Data, NextPlayer);
+  }
+
+  public virtual void EndMatch (string Data)
+  {
+    if (match != null && match.Status != "ended")
+      TurnBasedService.End(match, Encoding.UTF8.GetBytes(Data));
+  }
+
+  public virtual void IncreaseScore (int Points)
+  {
+    TurnBasedService.IncreaseScore(LocalPlayerId, Points);
+  }
+
+  public virtual void ReportAchievement (int Achievement)
+  {
+    TurnBasedService.ReportAchievement(LocalPlayerId, Achievement);
+  }
+
+  public virtual void ShowAchievements ()
+  {
+    TurnBasedService.ShowAchievements(LocalPlayerId);
+  }
+
+  public virtual void ShowLeaderboard ()
+  {
+    TurnBasedService.ShowLeaderboard(LocalPlayerId);
+  }
+
+  public virtual void ShowScore ()
+  {
+    OnShowScore();
+  }
+
+  // THE SERVICE'S MATCH SCREENS
+
+  /// <summary>
+  /// Starts a match against the opponent; the local player is white and moves first.
+  /// </summary>
+  public virtual void NewMatch (string Opponent)
+  {
+    match = TurnBasedService.CreateMatch(LocalPlayerId, Opponent);
+    RemotePlayerId = Opponent;
+    LoadPlayer(Opponent);
+    OnNewMatchLoaded();
+  }
+
+  /// <summary>
+  /// Picks a match: an invitation is accepted, and the event tells whether it ended, was declined
+  /// or goes on.
+  /// </summary>
+  public virtual void OpenMatch (string MatchId)
+  {
+    TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
+    if (_match == null)
+      return;
+
+    match = _match;
+    RemotePlayerId = match.Participants[0] == LocalPlayerId ? match.Participants[1] : match.Participants[0];
+    LoadPlayer(RemotePlayerId);
+    if (match.Status == "ended")
+      OnMatchEnded();
+    else if (match.Status == "declined")
+      OnMatchDeclined();
+    else
+    {
+      if (match.Status == "invited" && match.Participants[1] == LocalPlayerId)
+        TurnBasedService.Accept(match);
+      OnExistingMatchLoaded();
+    }
+  }
+
+  public virtual void QuitMatch (string MatchId)
+  {
+    TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
+    if (_match != null)
+      TurnBasedService.Quit(_match);
+  }
+
+  public virtual void DeclineMatch (string MatchId)
+  {
+    TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
+    if (_match != null)
+      TurnBasedService.Decline(_match);
+  }
+
+  public virtual void DeleteMatch (string MatchId)
+  {
+    TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
+    if (_match != null)
+      TurnBasedService.Remove(_match);
+  }
+
+  public virtual List<TurnBasedMatch> Matches ()
+  {
+    List<TurnBasedMatch> _matches = TurnBasedService.Matches(LocalPlayerId);
+    foreach (TurnBasedMatch _match in _matches)
+      foreach (string _player in _match.Participants)
+        LoadPlayer(_player);
+    return _matches;
+  }
+
+  /// <summary>
+  /// The games list's words for a match's status.
+  /// </summary>
+  public virtual string MatchStatus (TurnBasedMatch Match)
+  {
+    if (Match.Status == "ended" || Match.Status == "declined")
+      return "game over";
+    if (Match.Participants.Length < 2 || Match.Participants[1] == String.Empty)
+      return "matching";
+    if (Match.Status == "invited" && Match.Participants[1] == LocalPlayerId)
+      return "invited";
+    if (Match.Status == "invited" || Match.Status == "open")
+      return Match.CurrentParticipant == LocalPlayerId ? "it is your turn" : "waiting for turn";
+    return "unknown";
+  }
+
+  /// <summary>
+  /// While the local player's invitation is open, the service is asked whether it was accepted.
+  /// </summary>
+  public virtual void Update ()
+  {
+    if (match == null || match.Status != "invited" || match.Participants[0] != LocalPlayerId)
+      return;
+
+    TurnBasedMatch _match = TurnBasedService.LoadMatch(match.MatchId);
+    if (_match == null || _match.Status == "invited")
+      return;
+
+    match.Status = _match.Status;
+    if (match.Status == "open")
+      OnOtherPlayerJoined();
+  }
+}
