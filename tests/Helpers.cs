@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -42,5 +43,51 @@ public class Host : IDisposable
   {
     Console.SetOut(original);
     Assert.Empty(EngineLoop.Errors);
+  }
+}
+
+public static class Scenes
+{
+  public static PlayerAI White(this Host h) { return h.Get<PlayerAI>("1White"); }
+
+  public static PlayerAI Black(this Host h) { return h.Get<PlayerAI>("2Black"); }
+
+  public static CardAI Card(this Host h, string name) { return h.Get<CardAI>("Card" + name); }
+
+  public static BridgeAI Bridge(this Host h, string pair) { return h.Get<BridgeAI>("Bridge" + pair); }
+
+  /// <summary>
+  /// Moves every card of the parent to another parent (the deck by default).
+  /// </summary>
+  public static void Empty(this Host h, Component parent, Component to = null)
+  {
+    foreach (Transform _card in parent.transform.Cast<Transform>().ToArray())
+    {
+      _card.parent = (to ?? h.Game.Deck).transform;
+      ((CardAI)_card.GetComponent(typeof(CardAI))).CardStatus = to == h.Game.Discarded ? "Discarded" : "Deck";
+    }
+  }
+
+  /// <summary>
+  /// Gives the player exactly these cards, e.g. "A1".
+  /// </summary>
+  public static void SetHand(this Host h, PlayerAI player, params string[] cards)
+  {
+    h.Empty(player);
+    foreach (string _name in cards)
+    {
+      CardAI _card = h.Card(_name);
+      _card.transform.parent = player.transform;
+      _card.CardStatus = "PlayerCard";
+    }
+  }
+
+  /// <summary>
+  /// Builds these bridges for the colour, without the rule being checked.
+  /// </summary>
+  public static void Build(this Host h, string color, params string[] pairs)
+  {
+    foreach (string _pair in pairs)
+      h.Bridge(_pair).ShowStick(color, false);
   }
 }

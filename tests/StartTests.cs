@@ -1,0 +1,87 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+  [Fact]
+  public void StartCreatesPlayersShowsTitleAndPlaysTheme()
+  {
+    using (Host h = new Host())
+    {
+      Assert.Equal("YOU", h.Get<UILabel>("PlayerwhiteName").text);
+      Assert.Equal("Fisherman", h.Get<UILabel>("PlayerblackName").text);
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
+      AudioSource _audio = h.Game.GetComponent<AudioSource>();
+      Assert.Equal("Theme", _audio.clip.name);
+      Assert.Equal(0.6f, _audio.volume);
+      Assert.True(_audio.isPlaying);
+      Assert.False(h.Game.Paused);
+      Assert.True(h.Game.UIRoot.ButtonMenu.isEnabled);
+    }
+  }
+
+  [Theory]
+  [InlineData("de_DE.UTF-8", "Deutsch", "Du bist dran!")]
+  [InlineData("nl_NL.UTF-8", "Nederlands", "Jij bent aan de beurt!")]
+  [InlineData("fr_FR.UTF-8", "Français", "À toi de jouer !")]
+  [InlineData("es_ES.UTF-8", "English", "Your turn!")]
+  public void LanguageFollowsTheMachine(string lang, string language, string yourTurn)
+  {
+    string _lang = Environment.GetEnvironmentVariable("LANG");
+    Environment.SetEnvironmentVariable("LANG", lang);
+    try
+    {
+      using (Host h = new Host())
+      {
+        Assert.Equal(language, Localization.language);
+        Assert.Equal(yourTurn, h.Game.Localize("YourTurn"));
+      }
+    }
+    finally
+    {
+      Environment.SetEnvironmentVariable("LANG", _lang);
+    }
+  }
+
+  [Fact]
+  public void EscapeOnTitleHidesTopmostDialogThenQuits()
+  {
+    using (Host h = new Host())
+    {
+      h.Run("press DialogAbout Show", "press DialogTutorial Show", "key escape");
+      Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogTutorial").State);
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogAbout").State);
+      h.Run("key escape");
+      Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogAbout").State);
+      Assert.False(Application.QuitRequested);
+      h.Run("key escape");
+      Assert.True(Application.QuitRequested);
+    }
+  }
+
+  [Fact]
+  public void SoundSettingsMuteMusicAndEffects()
+  {
+    using (Host h = new Host())
+    {
+      PlayerPrefs.SetInt("Music", 0);
+      PlayerPrefs.SetInt("SoundFX", 0);
+      Program.Start();
+      AudioSource _audio = h.Game.GetComponent<AudioSource>();
+      Assert.Equal(0, _audio.volume);
+      Assert.False(_audio.isPlaying);
+      Assert.Equal(0, NGUITools.soundVolume);
+      h.Run("press Game StartSinglePlayer");
+      Assert.False(_audio.isPlaying);
+      Assert.DoesNotContain("sound: Card", h.Run("click " + h.White().transform.GetChild(0).name + "/Front"));
+
+      h.Game.SoundsEnabled = true;
+      h.Game.PlaySound("Score");
+      h.Game.PlaySound("EndGame");
+      h.Game.StopSound();
+      Assert.Equal(0, h.Game.ScoreSound.volume);
+      Assert.Equal(0, h.Game.EndGameSound.volume);
+    }
+  }
+}
