@@ -1,0 +1,71 @@
+using UnityEngine;
+using Xunit;
+
+public class ComputerTests
+{
+  static Host Started()
+  {
+    Host h = new Host();
+    h.Run("press Game StartSinglePlayer");
+    return h;
+  }
+
+  [Fact]
+  public void TheComputerPlaysItsTurn()
+  {
+    using (Host h = Started())
+    {
+      h.Build("white", "AB");
+      h.SetHand(h.Black(), "A1", "B1", "K1");
+      string _out = h.Run("press ButtonEndTurn EndTurn");
+      Assert.Equal("", h.Bridge("AB").Owner);
+      Assert.Contains("HistoryText: Fisherman destroys bridge A-B", _out);
+      Assert.Contains("Fisherman occupies bridge", _out);
+      Assert.Contains("Fisherman draws an open card", _out);
+      Assert.NotEmpty(h.Game.Rules.GetOccupiedBridges("black"));
+      Assert.Same(h.White(), h.Game.CurrentPlayer);
+    }
+  }
+
+  [Fact]
+  public void TheComputerPlaysARoundToTheScore()
+  {
+    using (Host h = Started())
+    {
+      for (int i = 0; i < 40 && h.Game.Deck.CardsLeft(); i++)
+        h.Run("press ButtonEndTurn EndTurn");
+      h.Run("press ButtonEndTurn EndTurn", "press ButtonEndTurn EndTurn", "press ButtonEndTurn EndTurn");
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogScore").State);
+      Assert.Equal(1, h.Game.ResultsController.Points["black"]);
+    }
+  }
+
+  [Fact]
+  public void WithNothingToPlayAndAFullHandTheComputerDiscards()
+  {
+    using (Host h = Started())
+    {
+      foreach (string _island in new string[] { "A", "B", "C" })
+        h.Game.IslandsController.Owners[_island] = "white";
+      h.SetHand(h.Black(), "A1", "A2", "B1", "B2", "C1");
+      string _out = h.Run("press ButtonEndTurn EndTurn");
+      Assert.Contains("Fisherman discards a card", _out);
+      Assert.Equal(1, h.Game.Discarded.transform.childCount);
+      Assert.Empty(h.Game.Rules.GetOccupiedBridges("black"));
+    }
+  }
+
+  [Fact]
+  public void WithNothingAtAllTheComputerPasses()
+  {
+    using (Host h = Started())
+    {
+      h.SetHand(h.Black());
+      h.Empty(h.Game.OpenCards, h.Game.Discarded);
+      h.Empty(h.Game.Deck, h.Game.Discarded);
+      string _out = h.Run("press ButtonEndTurn EndTurn");
+      Assert.Contains("Fisherman passes", _out);
+      Assert.Same(h.White(), h.Game.CurrentPlayer);
+    }
+  }
+}
