@@ -15,8 +15,18 @@ public class Host : IDisposable
   public StringWriter Output = new StringWriter();
   TextWriter original = Console.Out;
 
+  /// <summary>
+  /// A new empty folder for the game service.
+  /// </summary>
+  public static void NewHubFolder()
+  {
+    Environment.SetEnvironmentVariable("GAMEHUB_DIR", Path.Combine(Path.GetTempPath(), "hub-" + Guid.NewGuid()));
+  }
+
   public Host(int seed = 1, string player = null)
   {
+    if (Environment.GetEnvironmentVariable("GAMEHUB_DIR") == null)
+      NewHubFolder();
     Environment.SetEnvironmentVariable("GAMEHUB_PLAYER", player);
     Console.SetOut(Output);
     PlayerPrefs.DeleteAll();
