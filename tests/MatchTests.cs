@@ -1,0 +1,138 @@
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+public class MatchTests
+{
+  public MatchTests() { Host.NewHubFolder(); }
+
+  /// <summary>
+  /// Alice starts a match against bob and occupies a bridge with her first card.
+  /// </summary>
+  static BridgeAI AlicePlays(Host h)
+  {
+    h.Run("hub new bob");
+    string _card = h.White().transform.GetChild(0).name;
+    h.Run("click " + _card + "/Front");
+    BridgeAI _bridge = h.Game.BridgesController.Bridges.First(b => b.Highlight.State == "occupy");
+    h.Run("click " + _bridge.Highlight.name);
+    return _bridge;
+  }
+
+  [Fact]
+  public void SigningIn()
+  {
+    using (Host h = new Host(1, "alice"))
+    {
+      Assert.True(h.Get<UIButton>("DialogTitle/ButtonScore").isEnabled);
+      Assert.True(h.Get<UIButton>("DialogTitle/ButtonTwoPlayers").isEnabled);
+      Assert.NotNull(h.Get<UITexture>("PTextureWhite").mainTexture);
+      Assert.Contains("achievements of alice", h.Run("press Game ShowAchievements"));
+    }
+
+    using (Host h = new Host(1, null))
+    {
+      Assert.False(h.Game.GameHub.isAuthenticated);
+      Assert.False(h.Get<UIButton>("DialogTitle/ButtonTwoPlayers").isEnabled);
+      Assert.DoesNotContain("achievements", h.Run("press Game ShowAchievements", "press Game ShowLeaderboard"));
+      Assert.DoesNotContain("leaderboard", h.Output.ToString());
+    }
+  }
+
+  [Fact]
+  public void StartingAMatch()
+  {
+    using (Host h = new Host(1, "alice"))
+    {
+      h.Run("press DialogMultiplayer Show", "hub new bob");
+      Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogMultiplayer").State);
+      Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogTitle").State);
+      Assert.Equal(GameAI.GameMode.MultiPlayer, h.Game.Mode);
+      Assert.Same(h.White(), h.Game.CurrentPlayer);
+      Assert.Equal("alice", h.White().PlayerID);
+      Assert.Equal("bob", h.Black().PlayerID);
+      Assert.Contains("Name:Game", h.Game.GameStateManager.BaseState);
+    }
+
+    using (Host h = new Host(1, "bob"))
+      Assert.Contains("alice-bob-1 invited", h.Run("hub list"));
+  }
+
+  [Fact]
+  public void TakingTurns()
+  {
+    string _pair;
+    using (Host h = new Host(1, "alice"))
+    {
+      _pair = AlicePlays(h).name;
+      h.Run("press ButtonEndTurn EndTurn");
+      Assert.Equal("bob", TurnBasedService.LoadMatch("alice-bob-1").CurrentParticipant);
+    }
+
+    using (Host h = new Host(2, "bob"))
+    {
+      string _out = h.Run("hub open alice-bob-1");
+      Assert.Contains(h.Game.Localize("ReplayingOpponent"), _out);
+      Assert.Equal("white", h.Get<BridgeAI>("Bridges/" + _pair).Owner);
+      Assert.Same(h.Black(), h.Game.CurrentPlayer);
+      Assert.Same(h.Black(), h.Game.Me);
+    }
+
+    using (Host h = new Host(3, "alice"))
+    {
+      string _out = h.Run("hub open alice-bob-1");
+      Assert.Contains(h.Game.Localize("WaitingForOpponent"), _out);
+      Assert.False(h.Game.UIRoot.ButtonEndTurn.isEnabled);
+      Transform _card = h.White().transform.GetChild(0);
+      h.Run("click " + _card.name + "/Front");
+      Assert.False(_card.GetComponent<CardAI>().Selected);
+    }
+  }
+
+  [Fact]
+  public void TheInviterIsToldWhenTheOtherPlayerJoins()
+  {
+    using (Host h = new Host(1, "alice"))
+    {
+      h.Run("hub new bob");
+      TurnBasedService.Accept(TurnBasedService.LoadMatch("alice-bob-1"));
+      Assert.Contains("DialogMessage: Other player has joined", h.Run("wait 1"));
+    }
+  }
+
+  [Fact]
+  public void EndedAndDeclinedMatches()
+  {
+    using (Host h = new Host(1, "alice"))
+    {
+      h.Run("hub new bob");
+      h.Game.CurrentRound = 3;
+      h.Run("hub quit alice-bob-1");
+      string _out = h.Run("hub open alice-bob-1");
+      Assert.Contains(h.Game.Localize("RESIGNED"), _out);
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
+      Assert.Contains("alice 10", h.Run("press Game ShowLeaderboard"));
+
+      h.Run("hub new bob");
+      TurnBasedService.End(TurnBasedService.LoadMatch("alice-bob-2"), Encoding.UTF8.GetBytes("TotalDefeat"));
+      Assert.Contains(h.Game.Localize("PrematureEnding"), h.Run("hub open alice-bob-2"));
+
+      h.Run("hub new bob");
+      h.Game.CurrentRound = 3;
+      h.Build("white", "AB", "AE");
+      h.Game.Rules.CheckRules();
+      h.Empty(h.Game.Deck, h.Game.Discarded);
+      h.Empty(h.Game.OpenCards, h.Game.Discarded);
+      string _final = h.Game.GameStateManager.GetState("");
+      h.Game.Rules.GetOccupiedBridges("white")[0].HideStick(false);
+      TurnBasedService.End(TurnBasedService.LoadMatch("alice-bob-3"), Encoding.UTF8.GetBytes(_final));
+      Assert.Contains("EndWinner: alice", h.Run("hub open alice-bob-3"));
+      Assert.Equal(1, h.Game.ResultsController.Points["white"]);
+
+      h.Run("hub new bob", "hub decline alice-bob-4");
+      Assert.Contains("Opponent has declined. Match will now end.", h.Run("hub open alice-bob-4"));
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
+    }
+  }
+}
