@@ -60,7 +60,6 @@ public static class Program
         else if (_arg == "quit") _hub.QuitMatch(_words[2]);
         else if (_arg == "decline") _hub.DeclineMatch(_words[2]);
         else if (_arg == "score") _hub.ShowScore();
-        else if (_arg == "list") foreach (TurnBasedMatch _m in _hub.Matches()) Console.WriteLine(_m.MatchId + " " + _hub.MatchStatus(_m));
         break;
       default: Console.WriteLine("unknown command: " + _words[0]); break;
     }

@@ -117,8 +117,8 @@ public class GameHubAI : MonoBehaviour
   }
 
   /// <summary>
-  /// Picks a match: an invitation is accepted, and the event tells whether it ended, was declined
-  /// or goes on.
+  /// Picks a match: an invitation is accepted, and the event tells whether it ended, was declined,
+  /// is new or goes on.
   /// </summary>
   public virtual void OpenMatch (string MatchId)
   {
@@ -137,7 +137,11 @@ public class GameHubAI : MonoBehaviour
     {
       if (match.Status == "invited" && match.Participants[1] == LocalPlayerId)
         TurnBasedService.Accept(match);
-      OnExistingMatchLoaded();
+      // A match in which no turn was taken has no state yet: its first player starts it anew.
+      if (match.Data.Length == 0 && IsCurrentPlayersTurn)
+        OnNewMatchLoaded();
+      else
+        OnExistingMatchLoaded();
     }
   }
 

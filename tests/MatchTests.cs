@@ -56,7 +56,7 @@ public class MatchTests
     }
 
     using (Host h = new Host(1, "bob"))
-      Assert.Contains("alice-bob-1 invited", h.Run("hub list"));
+      Assert.Contains("LabelRoundStatus: invited", h.Run("press DialogGamesList Show"));
   }
 
   [Fact]
