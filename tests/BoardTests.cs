@@ -3,17 +3,10 @@ using Xunit;
 
 public class BoardTests
 {
-  static Host Started()
-  {
-    Host h = new Host();
-    h.Run("press Game StartSinglePlayer");
-    return h;
-  }
-
   [Fact]
   public void OccupyingABridge()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.SetHand(h.White(), "A1", "L1");
       h.Run("click CardA1/Front");
@@ -33,7 +26,7 @@ public class BoardTests
   [Fact]
   public void AnOwnedIslandBlocksTheOpponent()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Build("black", "BC", "BF");
       h.Game.Rules.CheckRules();
@@ -47,7 +40,7 @@ public class BoardTests
   [Fact]
   public void DestroyingABridge()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Build("black", "AB");
       h.SetHand(h.White(), "A1", "B1", "L1");
@@ -67,7 +60,7 @@ public class BoardTests
   [Fact]
   public void NoBridgeIsPlayedAfterADiscard()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Build("black", "AB");
       h.SetHand(h.White(), "A1", "B1", "L1");
@@ -81,7 +74,7 @@ public class BoardTests
   [Fact]
   public void WinningAnIslandRemovesTheOpponentsBridgesThere()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Build("black", "BC", "BF");
       h.Build("white", "EF", "FG");
@@ -102,7 +95,7 @@ public class BoardTests
   [Fact]
   public void APlayerWithoutBridgesLosesFromRoundTwo()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Game.CurrentRound = 2;
       h.Build("white", "AB");

@@ -3,17 +3,10 @@ using Xunit;
 
 public class ComputerTests
 {
-  static Host Started()
-  {
-    Host h = new Host();
-    h.Run("press Game StartSinglePlayer");
-    return h;
-  }
-
   [Fact]
   public void TheComputerPlaysItsTurn()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Build("white", "AB");
       h.SetHand(h.Black(), "A1", "B1", "K1");
@@ -30,7 +23,7 @@ public class ComputerTests
   [Fact]
   public void TheComputerPlaysARoundToTheScore()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       for (int i = 0; i < 40 && h.Game.Deck.CardsLeft(); i++)
         h.Run("press ButtonEndTurn EndTurn");
@@ -43,7 +36,7 @@ public class ComputerTests
   [Fact]
   public void WithNothingToPlayAndAFullHandTheComputerDiscards()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       foreach (string _island in new string[] { "A", "B", "C" })
         h.Game.IslandsController.Owners[_island] = "white";
@@ -58,7 +51,7 @@ public class ComputerTests
   [Fact]
   public void WithNothingAtAllTheComputerPasses()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.SetHand(h.Black());
       h.Empty(h.Game.OpenCards, h.Game.Discarded);

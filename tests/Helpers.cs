@@ -34,6 +34,16 @@ public class Host : IDisposable
     Program.Start();
   }
 
+  /// <summary>
+  /// A scene with a single-player game started.
+  /// </summary>
+  public static Host Started()
+  {
+    Host h = new Host();
+    h.Run("press Game StartSinglePlayer");
+    return h;
+  }
+
   public GameAI Game { get { return (GameAI)UnityEngine.Object.FindObjectOfType(typeof(GameAI)); } }
 
   public T Get<T>(string name) where T : Component { return (T)Program.Find(name).GetComponent(typeof(T)); }

@@ -4,17 +4,10 @@ using Xunit;
 
 public class ScoringTests
 {
-  static Host Started()
-  {
-    Host h = new Host();
-    h.Run("press Game StartSinglePlayer");
-    return h;
-  }
-
   [Fact]
   public void TheRoundEndsWhenTheLastOpenCardIsTaken()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Build("white", "AB", "AE", "KL");
       h.Game.Rules.CheckRules();
@@ -44,7 +37,7 @@ public class ScoringTests
   [Fact]
   public void TheThirdRoundEndsTheGameAfterBothFinalMoves()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Game.CurrentRound = 3;
       h.Build("white", "AB", "AE");
@@ -68,7 +61,7 @@ public class ScoringTests
   [Fact]
   public void TotalDefeatMakesThePlayerWithBridgesTheWinner()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Game.CurrentRound = 2;
       h.Build("black", "AB");

@@ -4,13 +4,6 @@ using Xunit;
 
 public class SinglePlayerTests
 {
-  static Host Started()
-  {
-    Host h = new Host();
-    h.Run("press Game StartSinglePlayer");
-    return h;
-  }
-
   [Fact]
   public void StartingAGameDeals()
   {
@@ -32,7 +25,7 @@ public class SinglePlayerTests
   [Fact]
   public void SelectingCards()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.SetHand(h.White(), "A1", "C1", "L1");
       h.SetHand(h.Black(), "B1");
@@ -56,7 +49,7 @@ public class SinglePlayerTests
   [Fact]
   public void DiscardingSelectedCards()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.SetHand(h.White(), "A1", "B1", "L1");
       h.Run("click CardL1/Front", "click Discarded");
@@ -66,7 +59,7 @@ public class SinglePlayerTests
       Assert.True(h.White().CardDiscardedInTurn);
     }
 
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.SetHand(h.White(), "A1", "B1", "L1");
       h.Run("click CardA1/Front", "click HighlightAB", "click CardL1/Front");
@@ -78,7 +71,7 @@ public class SinglePlayerTests
   [Fact]
   public void DrawingAnOpenCardOrFromTheDeck()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       Transform _open = h.Game.OpenCards.transform.GetChild(1);
       Vector3 _slot = _open.position;
@@ -97,7 +90,7 @@ public class SinglePlayerTests
   [Fact]
   public void AFullHandTakesNoCard()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.SetHand(h.White(), "A1", "B1", "C1", "D1", "E1");
       Transform _open = h.Game.OpenCards.transform.GetChild(0);
@@ -112,7 +105,7 @@ public class SinglePlayerTests
   [Fact]
   public void EndingTheTurn()
   {
-    using (Host h = Started())
+    using (Host h = Host.Started())
     {
       h.Run("press ButtonEndTurn EndTurn");
       Assert.Equal(2, h.Game.ButtonEndTurn.TurnsPassed);
