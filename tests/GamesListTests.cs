@@ -34,7 +34,7 @@ public class GamesListTests
       Assert.Equal("bob", _waiting.LabelAdditionalInfo.GetComponent<UILabel>().text);
       Assert.Equal("1", _waiting.LabelRoundNumber.GetComponent<UILabel>().text);
       Assert.False(_waiting.ButtonClose.isEnabled);
-      Assert.Equal("Select", _waiting.ButtonSelectLabel.text);
+      Assert.Equal(h.Game.Localize("Select"), _waiting.ButtonSelectLabel.text);
       Assert.NotNull(_waiting.TextureBlackAvatar.GetComponent<UITexture>().mainTexture);
       Assert.NotNull(_waiting.TextureWhiteAvatar.GetComponent<UITexture>().mainTexture);
 
@@ -42,7 +42,7 @@ public class GamesListTests
       GameListItemAI _invited = Item(h, "dave-alice-1");
       Assert.Equal("invited", _invited.Status);
       Assert.True(_invited.ButtonClose.isEnabled);
-      Assert.Equal("Accept", _invited.ButtonSelectLabel.text);
+      Assert.Equal(h.Game.Localize("Accept"), _invited.ButtonSelectLabel.text);
     }
   }
 

@@ -131,7 +131,7 @@ public class MatchTests
       Assert.Equal(1, h.Game.ResultsController.Points["white"]);
 
       h.Run("hub new bob", "hub decline alice-bob-4");
-      Assert.Contains("Opponent has declined. Match will now end.", h.Run("hub open alice-bob-4"));
+      Assert.Contains(h.Game.Localize("Opponent has declined. Match will now end."), h.Run("hub open alice-bob-4"));
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
     }
   }

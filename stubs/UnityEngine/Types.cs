@@ -12,7 +12,6 @@ namespace UnityEngine
     public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
     public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-    public static Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x * f, a.y * f, a.z * f); }
     public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).x * (a - b).x + (a - b).y * (a - b).y + (a - b).z * (a - b).z < 1e-9f; }
     public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
     public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
