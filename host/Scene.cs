@@ -40,7 +40,6 @@ public static class Scene
       "Score", "EndGame", "Card1", "Card2", "Sound12", "Draw", "Achievement" };
     _gameAI.Sounds = Array.ConvertAll(_sounds, s => new AudioClip(s, 1));
     _gameAI.Mode = GameAI.GameMode.None;
-    _gameAI.DefaultProfileTexture = new Texture2D(64, 64);
 
     GameObject _player = EngineLoop.MakePrefab(Make("PlayerPrefab", null, typeof(PlayerAI)));
     _player.GetComponent<PlayerAI>().AIReach = 2;
@@ -120,7 +119,7 @@ public static class Scene
     Make("PSpriteBlack", _ui, typeof(UISprite));
     Make("PTextureBlack", _ui, typeof(UITexture));
     Make("PTextureWhite", _ui, typeof(UITexture));
-    Make("DialogDebugInfo", _ui, typeof(DialogDebugAI), typeof(UILabel));
+    Make("DialogDebugInfo", _ui, typeof(DialogDebugAI));
 
     Make("Effects", null, typeof(EffectsAI));
     Make("Rules", null, typeof(RulesAI));

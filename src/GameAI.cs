@@ -677,7 +677,6 @@ public class GameAI : MonoBehaviour, SerializableGameObject
 
   public virtual void Log (String Msg, String Developer)
     {
-      Debug.Log(Developer + ": " + Msg);
     }
 
   public virtual IEnumerator MakeAIMove ()

@@ -182,13 +182,9 @@ public class GameHubAI : MonoBehaviour
   {
     if (Match.Status == "ended" || Match.Status == "declined")
       return "game over";
-    if (Match.Participants.Length < 2 || Match.Participants[1] == String.Empty)
-      return "matching";
     if (Match.Status == "invited" && Match.Participants[1] == LocalPlayerId)
       return "invited";
-    if (Match.Status == "invited" || Match.Status == "open")
-      return Match.CurrentParticipant == LocalPlayerId ? "it is your turn" : "waiting for turn";
-    return "unknown";
+    return Match.CurrentParticipant == LocalPlayerId ? "it is your turn" : "waiting for turn";
   }
 
   /// <summary>

@@ -1,8 +1,8 @@
-// Stand-in for the tween package (LeanTween): each tween sets its end value at once; a ping-pong loop leaves the value as it was.
+// Stand-in for the tween package (LeanTween): each tween sets its end value at once; a ping-pong loop leaves the value as it was and prints that the object pulses.
 using System;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeInQuad, easeOutCubic, easeInOutCubic, easeOutCirc, pingPong }
+public enum LeanTweenType { easeInQuad, easeOutCubic, easeInOutCubic, easeOutCirc, pingPong }
 
 public static class LeanTween
 {
@@ -23,6 +23,7 @@ public static class LeanTween
   public static int scale(GameObject go, Vector3 to, float time, object[] options)
   {
     if (!PingPong(options)) go.transform.localScale = to;
+    else Console.WriteLine(go.name + ": pulses");
     return ++lastId;
   }
 

@@ -103,6 +103,7 @@ public class BoardTests
       Assert.True(h.Game.DialogScore.TotalDefeat);
       Assert.Contains("DialogMessage: Premature Ending", _out);
       Assert.Contains("EndWinner: YOU", _out);
+      Assert.Equal(GameAI.GameMode.None, h.Game.Mode);
       Assert.Contains("sound: Achievement", _out);
       Assert.True(PlayerPrefs.HasKey("Achievement22"));
     }

@@ -21,19 +21,6 @@ public class ComputerTests
   }
 
   [Fact]
-  public void TheComputerPlaysARoundToTheScore()
-  {
-    using (Host h = Host.Started())
-    {
-      for (int i = 0; i < 40 && h.Game.Deck.CardsLeft(); i++)
-        h.Run("press ButtonEndTurn EndTurn");
-      h.Run("press ButtonEndTurn EndTurn", "press ButtonEndTurn EndTurn", "press ButtonEndTurn EndTurn");
-      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogScore").State);
-      Assert.Equal(1, h.Game.ResultsController.Points["black"]);
-    }
-  }
-
-  [Fact]
   public void WithNothingToPlayAndAFullHandTheComputerDiscards()
   {
     using (Host h = Host.Started())

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -29,6 +30,8 @@ public class Host : IDisposable
       NewHubFolder();
     Environment.SetEnvironmentVariable("GAMEHUB_PLAYER", player);
     Console.SetOut(Output);
+    CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+    CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     PlayerPrefs.DeleteAll();
     UnityEngine.Random.InitState(seed);
     Program.Start();

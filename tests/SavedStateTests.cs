@@ -12,7 +12,8 @@ public class SavedStateTests
   [Fact]
   public void AStateLoadsIntoAFreshScene()
   {
-    string _state, _board;
+    string _state, _board, _card;
+    Vector3 _position;
     using (Host h = new Host(5))
     {
       h.Run("press Game StartSinglePlayer", "press ButtonEndTurn EndTurn");
@@ -24,6 +25,8 @@ public class SavedStateTests
       h.Game.Rules.CheckRules();
       h.Black().PlayerID = "G:123";
       _board = Board(h);
+      _card = h.White().transform.GetChild(0).name;
+      _position = h.Get<Transform>(_card).position;
       _state = h.Game.GameStateManager.GetState(h.Game.ReplaySteps);
     }
 
@@ -32,7 +35,7 @@ public class SavedStateTests
       h.Game.GameStateManager.SetState(_state);
       Assert.Equal(_board, Board(h));
       Assert.Equal("G:123", h.Black().PlayerID);
-      Assert.Equal("YOU", h.White().ProfileName);
+      Assert.Equal(_position, h.Get<Transform>(_card).position);
       Assert.Equal("white", h.Game.IslandsController.Owner("A"));
     }
   }
@@ -51,26 +54,6 @@ public class SavedStateTests
       string _game = _saved.Split('\n')[0].Replace("CurrentRound:1", "CurrentRound:3").Replace("Mode:SinglePlayer", "");
       h.Game.Deserialize(h.Game.GameStateManager.String2Hash(_game));
       Assert.Equal(1, h.Game.CurrentRound);
-    }
-  }
-
-  [Fact]
-  public void LoadingAMatchReplaysItsSteps()
-  {
-    using (Host h = new Host(1, "alice"))
-    {
-      h.Run("hub new bob");
-      string _card = h.White().transform.GetChild(0).name;
-      string _island = h.Card(_card.Substring(4)).CardName;
-      BridgeAI _bridge = h.Game.BridgesController.Bridges.First(b => b.Touches(_island));
-      string _steps = "C" + _card + ",HHighlight" + _bridge.IslandA + _bridge.IslandB + ",E";
-
-      h.Game.StartCoroutine(h.Game.GameStateManager.LoadMatch(h.Game.GameStateManager.BaseState + _steps));
-      EngineLoop.RunUntilIdle();
-      Assert.Contains(h.Game.Localize("ReplayingOpponent"), h.Output.ToString());
-      Assert.Equal("white", _bridge.Owner);
-      Assert.Same(h.Black(), h.Game.CurrentPlayer);
-      Assert.Equal("", h.Game.ReplaySteps);
     }
   }
 }

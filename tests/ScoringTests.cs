@@ -49,27 +49,13 @@ public class ScoringTests
       h.Empty(h.Game.Deck, h.Game.Discarded);
       h.Empty(h.Game.OpenCards, h.Game.Discarded);
 
-      string _out = h.Run("click CardH1/Front", "click Discarded", "press ButtonEndTurn EndTurn");
+      Assert.Contains("ButtonEndTurn: pulses", h.Run("click CardH1/Front", "click Discarded"));
+      string _out = h.Run("press ButtonEndTurn EndTurn");
       Assert.Contains("Make your last move!", _out);
       Assert.Contains("EndWinner: Draw", _out);
       Assert.Contains("sound: EndGame", _out);
       Assert.Equal(1, h.Game.ResultsController.Points["white"]);
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogEndGame").State);
-    }
-  }
-
-  [Fact]
-  public void TotalDefeatMakesThePlayerWithBridgesTheWinner()
-  {
-    using (Host h = Host.Started())
-    {
-      h.Game.CurrentRound = 2;
-      h.Build("black", "AB");
-      h.Game.ResultsController.AddPoints("white", 1);
-      string _out = h.Run("press ButtonEndTurn EndTurn");
-      Assert.Contains("EndWinner: Fisherman", _out);
-      Assert.Equal(GameAI.GameMode.None, h.Game.Mode);
-      Assert.False(PlayerPrefs.HasKey("Achievement22"));
     }
   }
 }

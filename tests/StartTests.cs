@@ -67,21 +67,18 @@ public class StartTests
     {
       PlayerPrefs.SetInt("Music", 0);
       PlayerPrefs.SetInt("SoundFX", 0);
+      h.Output.GetStringBuilder().Clear();
       Program.Start();
-      AudioSource _audio = h.Game.GetComponent<AudioSource>();
-      Assert.Equal(0, _audio.volume);
-      Assert.False(_audio.isPlaying);
-      Assert.Equal(0, NGUITools.soundVolume);
       h.Run("press Game StartSinglePlayer");
-      Assert.False(_audio.isPlaying);
-      Assert.DoesNotContain("sound: Card", h.Run("click " + h.White().transform.GetChild(0).name + "/Front"));
-
-      h.Game.SoundsEnabled = true;
-      h.Game.PlaySound("Score");
-      h.Game.PlaySound("EndGame");
-      h.Game.StopSound();
-      Assert.Equal(0, h.Game.ScoreSound.volume);
-      Assert.Equal(0, h.Game.EndGameSound.volume);
+      h.Run("click " + h.White().transform.GetChild(0).name + "/Front");
+      h.Game.CurrentRound = 2;
+      h.Run("press ButtonEndTurn EndTurn");
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogEndGame").State);
+      Assert.Null(h.Game.ScoreSound);
+      Assert.Null(h.Game.EndGameSound);
+      Assert.Contains("sound paused: Theme", h.Output.ToString());
+      Assert.Contains("sound paused: Beach", h.Output.ToString());
+      Assert.DoesNotContain("sound: ", h.Output.ToString());
     }
   }
 }

@@ -54,7 +54,6 @@ namespace UnityEngine
   public static class Time
   {
     internal static double now;
-    public static float time { get { return (float)now; } }
   }
 
   /// The stand-in's own entry point for the host and the tests: loads the scene and runs frames.
@@ -98,7 +97,7 @@ namespace UnityEngine
       FrameCount++;
       RunPendingStarts();
       foreach (MonoBehaviour _b in Behaviours())
-        if (_b.enabled && _b.gameObject.activeInHierarchy && !_b.destroyed) Call(_b, "Update");
+        if (_b.gameObject.activeInHierarchy && !_b.destroyed) Call(_b, "Update");
       Input.clicked = null;
       Input.key = KeyCode.None;
       foreach (Coroutine _c in coroutines.ToArray())
@@ -112,6 +111,8 @@ namespace UnityEngine
           if (_o is GameObject) { ((GameObject)_o).transform.parent = null; objects.Remove((GameObject)_o); }
           _o.destroyed = true;
         }
+      foreach (GameObject _go in objects.ToArray())
+        foreach (Component _c in _go.GetComponents(typeof(AudioSource))) ((AudioSource)_c).Speak();
     }
 
     public static void Run(float seconds)

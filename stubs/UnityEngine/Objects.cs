@@ -52,17 +52,13 @@ namespace UnityEngine
     public GameObject gameObject { get; internal set; }
     public Transform transform { get { return gameObject.transform; } }
     public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-    public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
     internal override bool Dead { get { return destroyed || gameObject.destroyed; } }
 
     public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
     public T GetComponent<T>() where T : Component { return gameObject.GetComponent<T>(); }
   }
 
-  public class Behaviour : Component
-  {
-    public bool enabled = true;
-  }
+  public class Behaviour : Component { }
 
   public class MonoBehaviour : Behaviour
   {
@@ -120,7 +116,6 @@ namespace UnityEngine
       return _c;
     }
 
-    public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
     public static GameObject Find(string name)
     {

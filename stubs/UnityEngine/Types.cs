@@ -1,7 +1,6 @@
 // Stand-in for the game engine's value types and services (UnityEngine): vectors, colours, textures, sound, camera, input, physics, preferences.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -16,7 +15,6 @@ namespace UnityEngine
     public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
     public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
     public override int GetHashCode() { return 0; }
-    public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z); }
   }
 
   public struct Quaternion
@@ -26,14 +24,12 @@ namespace UnityEngine
 
   public struct Color
   {
-    public float r, g, b, a;
-    public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
+    public Color(float r, float g, float b) { }
   }
 
   public class Texture2D : Object
   {
-    public int width, height;
-    public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    public Texture2D(int width, int height) { }
   }
 
   public class AudioClip : Object
@@ -49,16 +45,18 @@ namespace UnityEngine
     public bool loop;
     public float volume = 1;
     public bool isPlaying;
-    AudioClip playing;
+    string heard;
 
-    /// The speaker's stand-in prints the clip it plays.
-    public void Play()
-    {
-      if (!isPlaying || clip != playing) Console.WriteLine("sound: " + clip.name);
-      isPlaying = true;
-      playing = clip;
-    }
+    public void Play() { isPlaying = true; }
     public void Pause() { isPlaying = false; }
+
+    /// The speaker's stand-in: after each frame, prints the clip when what is heard of it changed.
+    internal void Speak()
+    {
+      string _now = clip == null ? null : (!isPlaying ? "sound paused: " : volume == 0 ? "sound silent: " : "sound: ") + clip.name;
+      if (_now != heard) Console.WriteLine(_now);
+      heard = _now;
+    }
     public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1); }
     public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { Console.WriteLine("sound: " + clip.name); }
   }
@@ -169,12 +167,12 @@ namespace UnityEngine
 
   public struct Resolution
   {
-    public int width, height;
+    public int width;
   }
 
   public static class Screen
   {
-    public static Resolution currentResolution { get { return new Resolution { width = 1024, height = 768 }; } }
+    public static Resolution currentResolution { get { return new Resolution { width = 1024 }; } }
   }
 
   public static class Resources
