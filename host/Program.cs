@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -47,7 +45,7 @@ public static class Program
     string _arg = _words.Length > 1 ? _words[1] : null;
     switch (_words[0])
     {
-      case "press": Press(_arg, _words[2], _words.Length > 3 ? _words[3] : null); break;
+      case "press": Press(_arg); break;
       case "click": if (Find(_arg) == null) Console.WriteLine("no object " + _arg); else EngineLoop.Click(Find(_arg)); break;
       case "key": if (_arg == "escape") EngineLoop.PressKey(KeyCode.Escape); break;
       case "wait": EngineLoop.Run(float.Parse(_arg)); break;
@@ -100,23 +98,22 @@ public static class Program
   }
 
   /// <summary>
-  /// A UI button's click: the message goes to the object, or the nearest parent, that has the
-  /// method; a disabled button takes no click.
+  /// A button's press: a disabled button, or one that is or sits in a hidden dialog, takes none;
+  /// otherwise its messages go out in order, each to its target or else the button's own object.
   /// </summary>
-  static void Press(string path, string method, string arg)
+  static void Press(string path)
   {
     GameObject _go = Find(path);
     if (_go == null) { Console.WriteLine("no object " + path); return; }
     UIButton _button = (UIButton)_go.GetComponent(typeof(UIButton));
     if (_button != null && !_button.isEnabled) { Console.WriteLine(path + " is disabled"); return; }
     for (Transform _t = _go.transform; _t != null; _t = _t.parent)
-      foreach (Component _c in _t.gameObject.GetComponents(typeof(Component)))
-        if (_c.GetType().GetMethods().Any(m => m.Name == method))
-        {
-          _t.gameObject.SendMessage(method, arg);
-          return;
-        }
-    Console.WriteLine("no method " + method + " on " + path);
+    {
+      ShowHideAI _dialog = (ShowHideAI)_t.GetComponent(typeof(ShowHideAI));
+      if (_dialog != null && _dialog.State == "Hidden") { Console.WriteLine(path + " is hidden"); return; }
+    }
+    foreach (ButtonMessage _message in _go.GetComponents(typeof(ButtonMessage)))
+      (_message.Target != null ? _message.Target : _go).SendMessage(_message.Method);
   }
 
   static string Cards(Transform parent)

@@ -27,6 +27,23 @@ public static class Scene
   }
 
   /// <summary>
+  /// A button (the parent's child of that name, or a new one) with its messages: pairs of target (an
+  /// object, its name, or null for the button's own object) and method, sent in order when pressed.
+  /// </summary>
+  static GameObject Button(string name, Transform parent, params object[] messages)
+  {
+    Transform _found = parent.Find(name);
+    GameObject _button = _found != null ? _found.gameObject : Make(name, parent, typeof(UIButton));
+    for (int i = 0; i < messages.Length; i += 2)
+    {
+      ButtonMessage _message = (ButtonMessage)_button.AddComponent(typeof(ButtonMessage));
+      _message.Target = messages[i] is string ? GameObject.Find((string)messages[i]) : (GameObject)messages[i];
+      _message.Method = (string)messages[i + 1];
+    }
+    return _button;
+  }
+
+  /// <summary>
   /// The objects with the names the code looks up, their components and inspector values.
   /// </summary>
   public static void Build()
@@ -93,8 +110,6 @@ public static class Scene
     Make("DialogMessage", _ui, typeof(MessageAI), typeof(UILabel));
 
     Transform _title = Dialog("DialogTitle", _ui, typeof(DialogTitleAI)).transform;
-    Make("ButtonScore", _title, typeof(UIButton)).GetComponent<UIButton>().isEnabled = false;
-    Make("ButtonTwoPlayers", _title, typeof(UIButton)).GetComponent<UIButton>().isEnabled = false;
 
     Transform _score = Dialog("DialogScore", _ui, typeof(DialogScoreAI)).transform;
     Transform _endGame = Dialog("DialogEndGame", _ui, typeof(DialogEndGameAI)).transform;
@@ -130,6 +145,24 @@ public static class Scene
     Make("Tips", null, typeof(TipsAI), typeof(UILabel));
     Make("GameStateManager", null, typeof(GameStateManagerAI));
     Make("GameHub", null, typeof(GameHubAI), typeof(GameHubEvents));
+
+    // The buttons; those of a hidden dialog are off the screen. Score and two players wait for sign-in.
+    Button("ButtonSinglePlayer", _title, "DialogTitle", "Hide", "Game", "StartSinglePlayer");
+    Button("ButtonTwoPlayers", _title, "DialogMultiplayer", "Show").GetComponent<UIButton>().isEnabled = false;
+    Button("ButtonScore", _title, "Game", "ShowLeaderboard").GetComponent<UIButton>().isEnabled = false;
+    Button("ButtonAchievements", _title, "Game", "ShowAchievements");
+    Button("ButtonTutorial", _title, "DialogTutorial", "Show");
+    Button("ButtonAbout", _title, "DialogAbout", "Show");
+    Button("ButtonOptions", _title, "DialogGameOptions", "Show");
+    Button("ButtonGamesList", GameObject.Find("DialogMultiplayer").transform, "DialogGamesList", "Show");
+    Button("ButtonBack", _gamesList.transform, "DialogGamesList", "Hide");
+    Button("ButtonTips", GameObject.Find("DialogGameOptions").transform, "Game", "ToggleTips");
+    Button("ButtonEndTurn", _ui, null, "EndTurn");
+    Button("ButtonMenu", _ui, "DialogInGameOptions", "Show");
+    Button("ButtonResume", GameObject.Find("DialogInGameOptions").transform, "DialogInGameOptions", "Hide");
+    Button("ButtonBack", GameObject.Find("DialogInGameOptions").transform, "DialogInGameOptions", "Back");
+    Button("ButtonNewRound", _score, "Game", "StartNewRound");
+    Button("ButtonBack", _endGame, "DialogEndGame", "Hide", "GameHub", "BackToMenu");
   }
 
   /// <summary>
@@ -139,8 +172,8 @@ public static class Scene
   {
     GameObject _item = EngineLoop.MakePrefab(Make("GameListItem", null, typeof(GameListItemAI)));
     GameListItemAI _itemAI = _item.GetComponent<GameListItemAI>();
-    Make("ButtonClose", _item.transform, typeof(UIButton));
-    Label("Label", Make("ButtonSelect", _item.transform, typeof(UIButton)).transform);
+    Button("ButtonClose", _item.transform, _item, "DeleteMatch");
+    Label("Label", Button("ButtonSelect", _item.transform, _item, "SelectGame").transform);
     _itemAI.LabelAdditionalInfo = Label("LabelAdditionalInfo", _item.transform);
     _itemAI.LabelIslandsblack = Label("LabelIslandsblack", _item.transform);
     _itemAI.LabelIslandswhite = Label("LabelIslandswhite", _item.transform);

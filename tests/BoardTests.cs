@@ -99,13 +99,20 @@ public class BoardTests
     {
       h.Game.CurrentRound = 2;
       h.Build("white", "AB");
-      string _out = h.Run("press ButtonEndTurn EndTurn");
+      string _out = h.Run("press ButtonEndTurn");
       Assert.True(h.Game.DialogScore.TotalDefeat);
       Assert.Contains("DialogMessage: Premature Ending", _out);
       Assert.Contains("EndWinner: YOU", _out);
       Assert.Equal(GameAI.GameMode.None, h.Game.Mode);
       Assert.Contains("sound: Achievement", _out);
       Assert.True(PlayerPrefs.HasKey("Achievement22"));
+
+      h.Run("press DialogEndGame/ButtonBack");
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
+      h.Run("press DialogTitle/ButtonSinglePlayer");
+      Assert.Equal(1, h.Game.CurrentRound);
+      Assert.Empty(h.Game.Rules.GetOccupiedBridges("white"));
+      Assert.Equal(3, h.White().NrOfCards());
     }
   }
 }

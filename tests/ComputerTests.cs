@@ -10,7 +10,7 @@ public class ComputerTests
     {
       h.Build("white", "AB");
       h.SetHand(h.Black(), "A1", "B1", "K1");
-      string _out = h.Run("press ButtonEndTurn EndTurn");
+      string _out = h.Run("press ButtonEndTurn");
       Assert.Equal("", h.Bridge("AB").Owner);
       Assert.Contains("HistoryText: Fisherman destroys bridge A-B", _out);
       Assert.Contains("Fisherman occupies bridge", _out);
@@ -28,7 +28,7 @@ public class ComputerTests
       foreach (string _island in new string[] { "A", "B", "C" })
         h.Game.IslandsController.Owners[_island] = "white";
       h.SetHand(h.Black(), "A1", "A2", "B1", "B2", "C1");
-      string _out = h.Run("press ButtonEndTurn EndTurn");
+      string _out = h.Run("press ButtonEndTurn");
       Assert.Contains("Fisherman discards a card", _out);
       Assert.Equal(1, h.Game.Discarded.transform.childCount);
       Assert.Empty(h.Game.Rules.GetOccupiedBridges("black"));
@@ -43,7 +43,7 @@ public class ComputerTests
       h.SetHand(h.Black());
       h.Empty(h.Game.OpenCards, h.Game.Discarded);
       h.Empty(h.Game.Deck, h.Game.Discarded);
-      string _out = h.Run("press ButtonEndTurn EndTurn");
+      string _out = h.Run("press ButtonEndTurn");
       Assert.Contains("Fisherman passes", _out);
       Assert.Same(h.White(), h.Game.CurrentPlayer);
     }

@@ -5,6 +5,8 @@ public class GamesListTests
 {
   public GamesListTests() { Host.NewHubFolder(); }
 
+  static string[] ToList = { "press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList" };
+
   static GameListItemAI Item(Host h, string matchId)
   {
     return h.Get<GameListItemAI>("DialogGamesList/Items/Game" + matchId);
@@ -16,10 +18,10 @@ public class GamesListTests
   static Host ListForAlice()
   {
     using (Host h = new Host(1, "alice"))
-      h.Run("hub new bob", "press ButtonEndTurn EndTurn", "hub new carol");
+      h.Run("hub new bob", "press ButtonEndTurn", "hub new carol");
     TurnBasedService.CreateMatch("dave", "alice");
     Host _alice = new Host(1, "alice");
-    _alice.Run("press DialogGamesList Show");
+    _alice.Run(ToList);
     return _alice;
   }
 
@@ -51,13 +53,15 @@ public class GamesListTests
   {
     using (Host h = ListForAlice())
     {
-      h.Run("press DialogGamesList/Items/Gamealice-carol-1/ButtonSelect SelectGame");
+      h.Run("press DialogGamesList/Items/Gamealice-carol-1/ButtonSelect");
       Assert.Equal(GameAI.GameMode.MultiPlayer, h.Game.Mode);
       Assert.Equal("alice-carol-1", h.Game.GameHub.match.MatchId);
       Assert.Same(h.Game.Me, h.Game.CurrentPlayer);
       Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogGamesList").State);
 
-      h.Run("press DialogGamesList Show", "press DialogGamesList/Items/Gamedave-alice-1/ButtonSelect SelectGame");
+      h.Run("press ButtonMenu", "press DialogInGameOptions/ButtonBack");
+      h.Run(ToList);
+      h.Run("press DialogGamesList/Items/Gamedave-alice-1/ButtonSelect");
       Assert.Equal("open", TurnBasedService.LoadMatch("dave-alice-1").Status);
     }
   }
@@ -67,9 +71,10 @@ public class GamesListTests
   {
     using (Host h = ListForAlice())
     {
-      h.Run("hub quit alice-bob-1", "press DialogGamesList Show");
+      h.Run("hub quit alice-bob-1", "press DialogGamesList/ButtonBack");
+      h.Run(ToList);
       Assert.Equal("game over", Item(h, "alice-bob-1").Status);
-      h.Run("press DialogGamesList/Items/Gamealice-bob-1/ButtonClose DeleteMatch");
+      h.Run("press DialogGamesList/Items/Gamealice-bob-1/ButtonClose");
       Assert.Null(Program.Find("DialogGamesList/Items/Gamealice-bob-1"));
       Assert.Null(TurnBasedService.LoadMatch("alice-bob-1"));
     }

@@ -43,7 +43,7 @@ public class Host : IDisposable
   public static Host Started()
   {
     Host h = new Host();
-    h.Run("press Game StartSinglePlayer");
+    h.Run("press DialogTitle/ButtonSinglePlayer");
     return h;
   }
 

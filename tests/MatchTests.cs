@@ -28,14 +28,14 @@ public class MatchTests
       Assert.True(h.Get<UIButton>("DialogTitle/ButtonScore").isEnabled);
       Assert.True(h.Get<UIButton>("DialogTitle/ButtonTwoPlayers").isEnabled);
       Assert.NotNull(h.Get<UITexture>("PTextureWhite").mainTexture);
-      Assert.Contains("achievements of alice", h.Run("press Game ShowAchievements"));
+      Assert.Contains("achievements of alice", h.Run("press DialogTitle/ButtonAchievements"));
     }
 
     using (Host h = new Host(1, null))
     {
       Assert.False(h.Game.GameHub.isAuthenticated);
       Assert.False(h.Get<UIButton>("DialogTitle/ButtonTwoPlayers").isEnabled);
-      Assert.DoesNotContain("achievements", h.Run("press Game ShowAchievements", "press Game ShowLeaderboard"));
+      Assert.DoesNotContain("achievements", h.Run("press DialogTitle/ButtonAchievements", "press DialogTitle/ButtonScore"));
       Assert.DoesNotContain("leaderboard", h.Output.ToString());
     }
   }
@@ -45,7 +45,7 @@ public class MatchTests
   {
     using (Host h = new Host(1, "alice"))
     {
-      h.Run("press DialogMultiplayer Show", "hub new bob");
+      h.Run("press DialogTitle/ButtonTwoPlayers", "hub new bob");
       Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogMultiplayer").State);
       Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogTitle").State);
       Assert.Equal(GameAI.GameMode.MultiPlayer, h.Game.Mode);
@@ -56,7 +56,7 @@ public class MatchTests
     }
 
     using (Host h = new Host(1, "bob"))
-      Assert.Contains("LabelRoundStatus: invited", h.Run("press DialogGamesList Show"));
+      Assert.Contains("LabelRoundStatus: invited", h.Run("press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList"));
   }
 
   [Fact]
@@ -66,7 +66,7 @@ public class MatchTests
     using (Host h = new Host(1, "alice"))
     {
       _pair = AlicePlays(h).name;
-      h.Run("press ButtonEndTurn EndTurn");
+      h.Run("press ButtonEndTurn");
       Assert.Equal("bob", TurnBasedService.LoadMatch("alice-bob-1").CurrentParticipant);
     }
 
@@ -112,7 +112,7 @@ public class MatchTests
       string _out = h.Run("hub open alice-bob-1");
       Assert.Contains(h.Game.Localize("RESIGNED"), _out);
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
-      Assert.Contains("alice 10", h.Run("press Game ShowLeaderboard"));
+      Assert.Contains("alice 10", h.Run("press DialogTitle/ButtonScore"));
 
       h.Run("hub new bob");
       TurnBasedService.End(TurnBasedService.LoadMatch("alice-bob-2"), Encoding.UTF8.GetBytes("TotalDefeat"));

@@ -16,11 +16,13 @@ public class SavedStateTests
     Vector3 _position;
     using (Host h = new Host(5))
     {
-      h.Run("press Game StartSinglePlayer", "press ButtonEndTurn EndTurn");
+      h.Run("press DialogTitle/ButtonSinglePlayer", "press ButtonEndTurn");
       h.Empty(h.Game.Deck, h.Game.Discarded);
       h.Empty(h.Game.OpenCards, h.Game.Discarded);
       h.Game.ResultsController.AddPoints("black", 1);
-      h.Run("press Game StartNewRound");
+      h.Game.StartNewRound();
+      h.Run("wait 10");
+      Assert.Equal(2, h.Game.CurrentRound);
       h.Build("white", "AB", "AE");
       h.Game.Rules.CheckRules();
       h.Black().PlayerID = "G:123";
@@ -45,9 +47,9 @@ public class SavedStateTests
   {
     using (Host h = new Host())
     {
-      h.Run("press Game StartSinglePlayer");
+      h.Run("press DialogTitle/ButtonSinglePlayer");
       PlayerPrefs.DeleteKey("AutoSave");
-      h.Run("press ButtonEndTurn EndTurn");
+      h.Run("press ButtonEndTurn");
       string _saved = PlayerPrefs.GetString("AutoSave");
       Assert.Contains("CurrentPlayer:1White", _saved);
 

@@ -16,6 +16,8 @@ public class ScoringTests
       h.Empty(h.Game.OpenCards, h.Game.Discarded);
       h.Card("L1").transform.parent = h.Game.OpenCards.transform;
       h.Card("L1").CardStatus = "OpenCard";
+      Assert.Contains("is hidden", h.Run("press DialogScore/ButtonNewRound"));
+      Assert.Equal(1, h.Game.CurrentRound);
 
       string _out = h.Run("click CardL1/Front");
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogScore").State);
@@ -25,7 +27,7 @@ public class ScoringTests
       Assert.Equal(0, h.Game.ResultsController.Points["black"]);
 
       string[] _hand = h.White().transform.Cast<Transform>().Select(c => c.name).ToArray();
-      h.Run("press Game StartNewRound");
+      h.Run("press DialogScore/ButtonNewRound");
       Assert.Equal(2, h.Game.CurrentRound);
       Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogScore").State);
       Assert.Equal(_hand, h.White().transform.Cast<Transform>().Select(c => c.name).ToArray());
@@ -50,7 +52,7 @@ public class ScoringTests
       h.Empty(h.Game.OpenCards, h.Game.Discarded);
 
       Assert.Contains("ButtonEndTurn: pulses", h.Run("click CardH1/Front", "click Discarded"));
-      string _out = h.Run("press ButtonEndTurn EndTurn");
+      string _out = h.Run("press ButtonEndTurn");
       Assert.Contains("Make your last move!", _out);
       Assert.Contains("EndWinner: Draw", _out);
       Assert.Contains("sound: EndGame", _out);

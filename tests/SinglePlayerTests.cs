@@ -9,7 +9,7 @@ public class SinglePlayerTests
   {
     using (Host h = new Host())
     {
-      string _out = h.Run("press Game StartSinglePlayer");
+      string _out = h.Run("press DialogTitle/ButtonSinglePlayer");
       Assert.Contains("RoundNumber:  1", _out);
       Assert.Contains("DialogMessage: > READY FOR ROUND 1! <", _out);
       Assert.Equal(3, h.White().NrOfCards());
@@ -19,6 +19,7 @@ public class SinglePlayerTests
       Assert.Same(h.White(), h.Game.CurrentPlayer);
       Assert.Contains("Tips: " + h.Game.Localize("Tip0"), _out);
       Assert.True(h.Game.UIRoot.ButtonEndTurn.isEnabled);
+      Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogTitle").State);
     }
   }
 
@@ -107,7 +108,7 @@ public class SinglePlayerTests
   {
     using (Host h = Host.Started())
     {
-      h.Run("press ButtonEndTurn EndTurn");
+      h.Run("press ButtonEndTurn");
       Assert.Equal(2, h.Game.ButtonEndTurn.TurnsPassed);
       Assert.Same(h.White(), h.Game.CurrentPlayer);
       Assert.Null(h.Game.endTurnAnimationId);

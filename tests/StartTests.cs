@@ -49,7 +49,7 @@ public class StartTests
   {
     using (Host h = new Host())
     {
-      h.Run("press DialogAbout Show", "press DialogTutorial Show", "key escape");
+      h.Run("press DialogTitle/ButtonAbout", "press DialogTitle/ButtonTutorial", "key escape");
       Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogTutorial").State);
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogAbout").State);
       h.Run("key escape");
@@ -57,6 +57,22 @@ public class StartTests
       Assert.False(Application.QuitRequested);
       h.Run("key escape");
       Assert.True(Application.QuitRequested);
+    }
+  }
+
+  [Fact]
+  public void TheMenusOpenAndCloseAndTipsSwitch()
+  {
+    using (Host h = Host.Started())
+    {
+      h.Run("press ButtonMenu");
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogInGameOptions").State);
+      h.Run("press DialogInGameOptions/ButtonResume");
+      Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogInGameOptions").State);
+      h.Run("press ButtonMenu", "press DialogInGameOptions/ButtonBack", "press DialogTitle/ButtonOptions", "press DialogGameOptions/ButtonTips");
+      Assert.False(h.Game.ShowTips);
+      h.Run("press DialogGameOptions/ButtonTips");
+      Assert.True(h.Game.ShowTips);
     }
   }
 
@@ -69,10 +85,10 @@ public class StartTests
       PlayerPrefs.SetInt("SoundFX", 0);
       h.Output.GetStringBuilder().Clear();
       Program.Start();
-      h.Run("press Game StartSinglePlayer");
+      h.Run("press DialogTitle/ButtonSinglePlayer");
       h.Run("click " + h.White().transform.GetChild(0).name + "/Front");
       h.Game.CurrentRound = 2;
-      h.Run("press ButtonEndTurn EndTurn");
+      h.Run("press ButtonEndTurn");
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogEndGame").State);
       Assert.Null(h.Game.ScoreSound);
       Assert.Null(h.Game.EndGameSound);
