@@ -117,22 +117,30 @@ public class GameHubAI : MonoBehaviour
   }
 
   /// <summary>
-  /// Picks a match: an invitation is accepted, and the event tells whether it ended, was declined,
-  /// is new or goes on.
+  /// Picks a match of the local player's list: an invitation is accepted, and the event tells
+  /// whether it ended, was declined, is new or goes on. An ended or declined match reaches its
+  /// handlers as a running match would; the player who resigned it only leaves it.
   /// </summary>
   public virtual void OpenMatch (string MatchId)
   {
-    TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
+    TurnBasedMatch _match = Matches().Find(m => m.MatchId == MatchId);
     if (_match == null)
       return;
 
     match = _match;
     RemotePlayerId = match.Participants[0] == LocalPlayerId ? match.Participants[1] : match.Participants[0];
     LoadPlayer(RemotePlayerId);
-    if (match.Status == "ended")
-      OnMatchEnded();
-    else if (match.Status == "declined")
-      OnMatchDeclined();
+    if (match.Resigned == LocalPlayerId)
+      LeaveMatch();
+    else if (match.Status == "ended" || match.Status == "declined")
+    {
+      MPGameEnded = false;
+      MultiPlayerGameRunning = true;
+      if (match.Status == "ended")
+        OnMatchEnded();
+      else
+        OnMatchDeclined();
+    }
     else
     {
       if (match.Status == "invited" && match.Participants[1] == LocalPlayerId)
@@ -148,8 +156,23 @@ public class GameHubAI : MonoBehaviour
   public virtual void QuitMatch (string MatchId)
   {
     TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
-    if (_match != null)
-      TurnBasedService.Quit(_match);
+    if (_match == null)
+      return;
+
+    TurnBasedService.Quit(_match, LocalPlayerId);
+    if (match != null && match.MatchId == MatchId)
+      LeaveMatch();
+  }
+
+  /// <summary>
+  /// The local player resigned: his match ends for him, with no message, and the title comes back.
+  /// </summary>
+  public virtual void LeaveMatch ()
+  {
+    match = null;
+    MPGameEnded = true;
+    MultiPlayerGameRunning = false;
+    ((GameHubEvents)GetComponent(typeof(GameHubEvents))).BackToMenu();
   }
 
   public virtual void DeclineMatch (string MatchId)
@@ -163,7 +186,7 @@ public class GameHubAI : MonoBehaviour
   {
     TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
     if (_match != null)
-      TurnBasedService.Remove(_match);
+      TurnBasedService.Remove(_match, LocalPlayerId);
   }
 
   public virtual List<TurnBasedMatch> Matches ()

@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// A match between two participants; the first one started it. Status is "open", "invited",
-/// "ended" or "declined".
+/// "ended" or "declined"; Resigned names the participant who resigned.
 /// </summary>
 public class TurnBasedMatch
 {
@@ -15,6 +15,7 @@ public class TurnBasedMatch
   public string CurrentParticipant;
   public string Status;
   public byte[] Data = new byte[0];
+  public string Resigned = "";
 }
 
 public static class TurnBasedService
@@ -57,16 +58,20 @@ public static class TurnBasedService
     Dictionary<string, string> _v = new Dictionary<string, string>();
     foreach (string _line in File.ReadAllLines(MatchFile(matchId)))
       _v[_line.Substring(0, _line.IndexOf('='))] = _line.Substring(_line.IndexOf('=') + 1);
-    return new TurnBasedMatch { MatchId = matchId, Participants = _v["participants"].Split(','), CurrentParticipant = _v["current"], Status = _v["status"], Data = Convert.FromBase64String(_v["data"]) };
+    return new TurnBasedMatch { MatchId = matchId, Participants = _v["participants"].Split(','), CurrentParticipant = _v["current"], Status = _v["status"], Resigned = _v["resigned"], Data = Convert.FromBase64String(_v["data"]) };
   }
 
+  /// The player's list: an invitation reaches the invited player with the first player's first
+  /// turn, and a match the player removed is gone.
   public static List<TurnBasedMatch> Matches(string player)
   {
     List<TurnBasedMatch> _matches = new List<TurnBasedMatch>();
     foreach (string _file in Directory.GetFiles(Folder, "*.match"))
     {
       TurnBasedMatch _match = LoadMatch(Path.GetFileNameWithoutExtension(_file));
-      if (Array.IndexOf(_match.Participants, player) >= 0) _matches.Add(_match);
+      bool _handedOn = _match.Participants[0] == player || _match.Data.Length > 0;
+      if (Array.IndexOf(_match.Participants, player) >= 0 && _handedOn && Array.IndexOf(Read(player + ".removed"), _match.MatchId) < 0)
+        _matches.Add(_match);
     }
     return _matches;
   }
@@ -82,12 +87,20 @@ public static class TurnBasedService
 
   public static void Decline(TurnBasedMatch match) { match.Status = "declined"; Save(match); }
 
-  /// The player leaves: the match ends with "Quit" as its data.
-  public static void Quit(TurnBasedMatch match) { End(match, System.Text.Encoding.UTF8.GetBytes("Quit")); }
+  /// The player resigns: the match ends with "Quit" as its data.
+  public static void Quit(TurnBasedMatch match, string player)
+  {
+    match.Resigned = player;
+    End(match, System.Text.Encoding.UTF8.GetBytes("Quit"));
+  }
 
   public static void End(TurnBasedMatch match, byte[] data) { match.Status = "ended"; match.Data = data; Save(match); }
 
-  public static void Remove(TurnBasedMatch match) { File.Delete(MatchFile(match.MatchId)); }
+  /// The match leaves the player's own list only.
+  public static void Remove(TurnBasedMatch match, string player)
+  {
+    File.AppendAllLines(Path.Combine(Folder, player + ".removed"), new string[] { match.MatchId });
+  }
 
   public static void ReportAchievement(string player, int achievement)
   {
@@ -135,6 +148,6 @@ public static class TurnBasedService
   {
     File.WriteAllLines(MatchFile(match.MatchId), new string[] {
       "participants=" + string.Join(",", match.Participants), "current=" + match.CurrentParticipant,
-      "status=" + match.Status, "data=" + Convert.ToBase64String(match.Data) });
+      "status=" + match.Status, "resigned=" + match.Resigned, "data=" + Convert.ToBase64String(match.Data) });
   }
 }

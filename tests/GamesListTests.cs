@@ -19,7 +19,8 @@ public class GamesListTests
   {
     using (Host h = new Host(1, "alice"))
       h.Run("hub new bob", "press ButtonEndTurn", "hub new carol");
-    TurnBasedService.CreateMatch("dave", "alice");
+    using (Host h = new Host(1, "dave"))
+      h.Run("hub new alice", "press ButtonEndTurn");
     Host _alice = new Host(1, "alice");
     _alice.Run(ToList);
     return _alice;
@@ -76,7 +77,8 @@ public class GamesListTests
       Assert.Equal("game over", Item(h, "alice-bob-1").Status);
       h.Run("press DialogGamesList/Items/Gamealice-bob-1/ButtonClose");
       Assert.Null(Program.Find("DialogGamesList/Items/Gamealice-bob-1"));
-      Assert.Null(TurnBasedService.LoadMatch("alice-bob-1"));
+      Assert.DoesNotContain(TurnBasedService.Matches("alice"), m => m.MatchId == "alice-bob-1");
+      Assert.Contains(TurnBasedService.Matches("bob"), m => m.MatchId == "alice-bob-1");
     }
   }
 }

@@ -56,7 +56,11 @@ public class MatchTests
     }
 
     using (Host h = new Host(1, "bob"))
-      Assert.Contains("LabelRoundStatus: invited", h.Run("press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList"));
+    {
+      Assert.DoesNotContain("LabelRoundStatus", h.Run("press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList"));
+      h.Run("hub open alice-bob-1");
+      Assert.Equal(GameAI.GameMode.None, h.Game.Mode);
+    }
   }
 
   [Fact]
@@ -72,7 +76,8 @@ public class MatchTests
 
     using (Host h = new Host(2, "bob"))
     {
-      string _out = h.Run("hub open alice-bob-1");
+      Assert.Contains("LabelRoundStatus: invited", h.Run("press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList"));
+      string _out = h.Run("press DialogGamesList/Items/Gamealice-bob-1/ButtonSelect");
       Assert.Contains(h.Game.Localize("ReplayingOpponent"), _out);
       Assert.Equal("white", h.Get<BridgeAI>("Bridges/" + _pair).Owner);
       Assert.Same(h.Black(), h.Game.CurrentPlayer);
@@ -108,15 +113,14 @@ public class MatchTests
     {
       h.Run("hub new bob");
       h.Game.CurrentRound = 3;
-      h.Run("hub quit alice-bob-1");
-      string _out = h.Run("hub open alice-bob-1");
-      Assert.Contains(h.Game.Localize("RESIGNED"), _out);
+      TurnBasedService.Quit(TurnBasedService.LoadMatch("alice-bob-1"), "bob");
+      Assert.Contains(h.Game.Localize("RESIGNED"), h.Run("hub open alice-bob-1"));
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
       Assert.Contains("alice 10", h.Run("press DialogTitle/ButtonScore"));
 
-      h.Run("hub new bob");
-      TurnBasedService.End(TurnBasedService.LoadMatch("alice-bob-2"), Encoding.UTF8.GetBytes("TotalDefeat"));
-      Assert.Contains(h.Game.Localize("PrematureEnding"), h.Run("hub open alice-bob-2"));
+      h.Run("hub new bob", "hub quit alice-bob-2");
+      Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
+      Assert.Equal(GameAI.GameMode.None, h.Game.Mode);
 
       h.Run("hub new bob");
       h.Game.CurrentRound = 3;
@@ -124,15 +128,20 @@ public class MatchTests
       h.Game.Rules.CheckRules();
       h.Empty(h.Game.Deck, h.Game.Discarded);
       h.Empty(h.Game.OpenCards, h.Game.Discarded);
-      string _final = h.Game.GameStateManager.GetState("");
-      h.Game.Rules.GetOccupiedBridges("white")[0].HideStick(false);
-      TurnBasedService.End(TurnBasedService.LoadMatch("alice-bob-3"), Encoding.UTF8.GetBytes(_final));
+      TurnBasedService.End(TurnBasedService.LoadMatch("alice-bob-3"), Encoding.UTF8.GetBytes(h.Game.GameStateManager.GetState("")));
+      h.Run("hub new bob", "hub decline alice-bob-4");
+    }
+
+    using (Host h = new Host(2, "alice"))
+    {
+      Assert.DoesNotContain(h.Game.Localize("RESIGNED"), h.Run("hub open alice-bob-2"));
       Assert.Contains("EndWinner: alice", h.Run("hub open alice-bob-3"));
       Assert.Equal(1, h.Game.ResultsController.Points["white"]);
-
-      h.Run("hub new bob", "hub decline alice-bob-4");
       Assert.Contains(h.Game.Localize("Opponent has declined. Match will now end."), h.Run("hub open alice-bob-4"));
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
     }
+
+    using (Host h = new Host(3, "bob"))
+      Assert.Contains(h.Game.Localize("RESIGNED"), h.Run("hub open alice-bob-2"));
   }
 }
