@@ -31,7 +31,7 @@ public class DialogEndGameAI : MonoBehaviour
   /// </summary>
   public virtual void Show (string Winner)
   {
-    string _name = "Draw";
+    string _name = Game.Localize("Draw");
     foreach (Transform _child in Game.Players.transform)
     {
       PlayerAI _player = (PlayerAI)_child.GetComponent(typeof(PlayerAI));

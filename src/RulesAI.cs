@@ -74,8 +74,9 @@ public class RulesAI : MonoBehaviour
 
   /// <summary>
   /// How much each island is worth to the current player: the fewer bridges it still needs there
-  /// and the fewer of the island's cards are left for the opponent, the more. An island it owns is
-  /// worth 1; one the opponent owns is worth taking back.
+  /// and the fewer of the island's cards are left for the opponent, the more; one that the next
+  /// bridge wins, or the opponent's next bridge would win, 10 more, above any that gains nothing.
+  /// An island it owns is worth 1; one the opponent owns is worth taking back.
   /// </summary>
   public virtual void ResetRelevancy ()
   {
@@ -85,7 +86,10 @@ public class RulesAI : MonoBehaviour
       BridgeAI[] _bridges = GetIslandBridges(_island);
       int _needed = _bridges.Length / 2 + 1 - Array.FindAll(_bridges, b => b.Owner == _me).Length;
       string _owner = Game.IslandsController.Owner(_island);
+      int _opponentNeeds = _bridges.Length / 2 + 1 - Array.FindAll(_bridges, b => b.Owner == Game.OtherPlayer.Color).Length;
       int _relevancy = 10 - 2 * _needed - (int)Game.IslandsController.CardsLeftInPlay[_island];
+      if (_needed == 1 || _opponentNeeds == 1)
+        _relevancy += 10;
       if (_owner == _me)
         _relevancy = 1;
       else if (_owner != String.Empty)
@@ -164,9 +168,9 @@ public class RulesAI : MonoBehaviour
     int _occupyValue = BestOccupation(out _card, out _occupy);
 
     if (_destroyValue > 0 && _destroyValue >= _occupyValue)
-      yield return StartCoroutine(PlayCards(new CardAI[] { _card1, _card2 }, _destroy, "destroys"));
+      yield return StartCoroutine(PlayCards(new CardAI[] { _card1, _card2 }, _destroy, "DestroysBridge"));
     else if (_occupyValue > 0)
-      yield return StartCoroutine(PlayCards(new CardAI[] { _card }, _occupy, "occupies"));
+      yield return StartCoroutine(PlayCards(new CardAI[] { _card }, _occupy, "OccupiesBridge"));
   }
 
   public virtual IEnumerator ActionRulePlayOneCard ()
@@ -175,7 +179,7 @@ public class RulesAI : MonoBehaviour
     CardAI _card;
     BridgeAI _bridge;
     if (BestOccupation(out _card, out _bridge) > 0)
-      yield return StartCoroutine(PlayCards(new CardAI[] { _card }, _bridge, "occupies"));
+      yield return StartCoroutine(PlayCards(new CardAI[] { _card }, _bridge, "OccupiesBridge"));
   }
 
   public virtual IEnumerator ActionRulePlayTwoCards ()
@@ -184,7 +188,7 @@ public class RulesAI : MonoBehaviour
     CardAI _card1, _card2;
     BridgeAI _bridge;
     if (BestDestruction(out _card1, out _card2, out _bridge) > 0)
-      yield return StartCoroutine(PlayCards(new CardAI[] { _card1, _card2 }, _bridge, "destroys"));
+      yield return StartCoroutine(PlayCards(new CardAI[] { _card1, _card2 }, _bridge, "DestroysBridge"));
   }
 
   /// <summary>
@@ -202,7 +206,7 @@ public class RulesAI : MonoBehaviour
     }
 
     Game.HighlightTouched(Bridge.Highlight.gameObject, false);
-    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " " + Verb + " bridge " + Bridge.IslandA + "-" + Bridge.IslandB);
+    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " " + Game.Localize(Verb) + " " + Bridge.IslandA + "-" + Bridge.IslandB);
     Game.RemovePauseTask("RulesAI: PlayCards");
   }
 
@@ -224,7 +228,7 @@ public class RulesAI : MonoBehaviour
     yield return new WaitForSeconds(0.7f);
 
     Game.DiscardPileTouched();
-    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " discards a card");
+    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " " + Game.Localize("DiscardsACard"));
     Game.RemovePauseTask("RulesAI: DiscardCard");
   }
 
@@ -246,14 +250,14 @@ public class RulesAI : MonoBehaviour
     }
 
     ActionDone = true;
-    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " draws an open card");
+    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " " + Game.Localize("DrawsAnOpenCard"));
     Game.CardTouched(_best.gameObject, false);
   }
 
   public virtual void ActionRulePassTurn ()
   {
     ActionDone = true;
-    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " passes");
+    Game.ShowShortMessage(Game.CurrentPlayer.ProfileName + " " + Game.Localize("Passes"));
     Game.ButtonEndTurn.EndTurn();
   }
 }

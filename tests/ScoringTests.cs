@@ -54,7 +54,7 @@ public class ScoringTests
       Assert.Contains("ButtonEndTurn: pulses", h.Run("click CardH1/Front", "click Discarded"));
       string _out = h.Run("press ButtonEndTurn");
       Assert.Contains("Make your last move!", _out);
-      Assert.Contains("EndWinner: Draw", _out);
+      Assert.Contains("EndWinner: " + h.Game.Localize("Draw"), _out);
       Assert.Contains("sound: EndGame", _out);
       Assert.Equal(1, h.Game.ResultsController.Points["white"]);
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogEndGame").State);

@@ -22,11 +22,11 @@ public class StartTests
   }
 
   [Theory]
-  [InlineData("de_DE.UTF-8", "Deutsch", "Du bist dran!")]
-  [InlineData("nl_NL.UTF-8", "Nederlands", "Jij bent aan de beurt!")]
-  [InlineData("fr_FR.UTF-8", "Français", "À toi de jouer !")]
-  [InlineData("es_ES.UTF-8", "English", "Your turn!")]
-  public void LanguageFollowsTheMachine(string lang, string language, string yourTurn)
+  [InlineData("de_DE.UTF-8", "Deutsch", "Du bist dran!", "zerstört Brücke A-B")]
+  [InlineData("nl_NL.UTF-8", "Nederlands", "Jij bent aan de beurt!", "vernietigt brug A-B")]
+  [InlineData("fr_FR.UTF-8", "Français", "À toi de jouer !", "détruit le pont A-B")]
+  [InlineData("es_ES.UTF-8", "English", "Your turn!", "destroys bridge A-B")]
+  public void LanguageFollowsTheMachine(string lang, string language, string yourTurn, string destroys)
   {
     string _lang = Environment.GetEnvironmentVariable("LANG");
     Environment.SetEnvironmentVariable("LANG", lang);
@@ -36,6 +36,10 @@ public class StartTests
       {
         Assert.Equal(language, Localization.language);
         Assert.Equal(yourTurn, h.Game.Localize("YourTurn"));
+        h.Run("press DialogTitle/ButtonSinglePlayer");
+        h.Build("white", "AB");
+        h.SetHand(h.Black(), "A1", "B1", "K1");
+        Assert.Contains("HistoryText: Fisherman " + destroys, h.Run("press ButtonEndTurn"));
       }
     }
     finally
