@@ -72,10 +72,15 @@ public class GameHubAI : MonoBehaviour
     TurnBasedService.TakeTurn(match, Data, NextPlayer);
   }
 
+  /// <summary>
+  /// The game is over: the match ends, for this host too.
+  /// </summary>
   public virtual void EndMatch (string Data)
   {
     if (match != null && match.Status != "ended")
       TurnBasedService.End(match, Encoding.UTF8.GetBytes(Data));
+    MPGameEnded = true;
+    MultiPlayerGameRunning = false;
   }
 
   public virtual void IncreaseScore (int Points)

@@ -129,7 +129,7 @@ public class MatchTests
       h.Empty(h.Game.Deck, h.Game.Discarded);
       h.Empty(h.Game.OpenCards, h.Game.Discarded);
       TurnBasedService.End(TurnBasedService.LoadMatch("alice-bob-3"), Encoding.UTF8.GetBytes(h.Game.GameStateManager.GetState("")));
-      h.Run("hub new bob", "hub decline alice-bob-4");
+      h.Run("hub new bob", "hub decline alice-bob-4", "hub new carol", "press ButtonEndTurn");
     }
 
     using (Host h = new Host(2, "alice"))
@@ -137,6 +137,8 @@ public class MatchTests
       Assert.DoesNotContain(h.Game.Localize("RESIGNED"), h.Run("hub open alice-bob-2"));
       Assert.Contains("EndWinner: alice", h.Run("hub open alice-bob-3"));
       Assert.Equal(1, h.Game.ResultsController.Points["white"]);
+      h.Run("press DialogEndGame/ButtonBack", "hub open alice-carol-1");
+      Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogTitle").State);
       Assert.Contains(h.Game.Localize("Opponent has declined. Match will now end."), h.Run("hub open alice-bob-4"));
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogTitle").State);
     }
