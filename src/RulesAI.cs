@@ -84,9 +84,10 @@ public class RulesAI : MonoBehaviour
     foreach (string _island in Game.IslandsController.Islands)
     {
       BridgeAI[] _bridges = GetIslandBridges(_island);
-      int _needed = _bridges.Length / 2 + 1 - Array.FindAll(_bridges, b => b.Owner == _me).Length;
+      Func<string, int> _needs = c => _bridges.Length / 2 + 1 - Array.FindAll(_bridges, b => b.Owner == c).Length;
+      int _needed = _needs(_me);
       string _owner = Game.IslandsController.Owner(_island);
-      int _opponentNeeds = _bridges.Length / 2 + 1 - Array.FindAll(_bridges, b => b.Owner == Game.OtherPlayer.Color).Length;
+      int _opponentNeeds = _needs(Game.OtherPlayer.Color);
       int _relevancy = 10 - 2 * _needed - (int)Game.IslandsController.CardsLeftInPlay[_island];
       if (_needed == 1 || _opponentNeeds == 1)
         _relevancy += 10;

@@ -66,11 +66,12 @@ public static class TurnBasedService
   public static List<TurnBasedMatch> Matches(string player)
   {
     List<TurnBasedMatch> _matches = new List<TurnBasedMatch>();
+    string[] _removed = Read(player + ".removed");
     foreach (string _file in Directory.GetFiles(Folder, "*.match"))
     {
       TurnBasedMatch _match = LoadMatch(Path.GetFileNameWithoutExtension(_file));
       bool _handedOn = _match.Participants[0] == player || _match.Data.Length > 0;
-      if (Array.IndexOf(_match.Participants, player) >= 0 && _handedOn && Array.IndexOf(Read(player + ".removed"), _match.MatchId) < 0)
+      if (Array.IndexOf(_match.Participants, player) >= 0 && _handedOn && Array.IndexOf(_removed, _match.MatchId) < 0)
         _matches.Add(_match);
     }
     return _matches;

@@ -5,8 +5,6 @@ public class GamesListTests
 {
   public GamesListTests() { Host.NewHubFolder(); }
 
-  static string[] ToList = { "press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList" };
-
   static GameListItemAI Item(Host h, string matchId)
   {
     return h.Get<GameListItemAI>("DialogGamesList/Items/Game" + matchId);
@@ -22,7 +20,7 @@ public class GamesListTests
     using (Host h = new Host(1, "dave"))
       h.Run("hub new alice", "press ButtonEndTurn");
     Host _alice = new Host(1, "alice");
-    _alice.Run(ToList);
+    _alice.Run(Host.ToGamesList);
     return _alice;
   }
 
@@ -61,7 +59,7 @@ public class GamesListTests
       Assert.Equal("Hidden", h.Get<ShowHideAI>("DialogGamesList").State);
 
       h.Run("press ButtonMenu", "press DialogInGameOptions/ButtonBack");
-      h.Run(ToList);
+      h.Run(Host.ToGamesList);
       h.Run("press DialogGamesList/Items/Gamedave-alice-1/ButtonSelect");
       Assert.Equal("open", TurnBasedService.LoadMatch("dave-alice-1").Status);
     }
@@ -73,7 +71,7 @@ public class GamesListTests
     using (Host h = ListForAlice())
     {
       h.Run("hub quit alice-bob-1", "press DialogGamesList/ButtonBack");
-      h.Run(ToList);
+      h.Run(Host.ToGamesList);
       Assert.Equal("game over", Item(h, "alice-bob-1").Status);
       h.Run("press DialogGamesList/Items/Gamealice-bob-1/ButtonClose");
       Assert.Null(Program.Find("DialogGamesList/Items/Gamealice-bob-1"));

@@ -47,6 +47,11 @@ public class Host : IDisposable
     return h;
   }
 
+  /// <summary>
+  /// From the title to the games list.
+  /// </summary>
+  public static string[] ToGamesList = { "press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList" };
+
   public GameAI Game { get { return (GameAI)UnityEngine.Object.FindObjectOfType(typeof(GameAI)); } }
 
   public T Get<T>(string name) where T : Component { return (T)Program.Find(name).GetComponent(typeof(T)); }

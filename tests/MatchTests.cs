@@ -57,7 +57,7 @@ public class MatchTests
 
     using (Host h = new Host(1, "bob"))
     {
-      Assert.DoesNotContain("LabelRoundStatus", h.Run("press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList"));
+      Assert.DoesNotContain("LabelRoundStatus", h.Run(Host.ToGamesList));
       h.Run("hub open alice-bob-1");
       Assert.Equal(GameAI.GameMode.None, h.Game.Mode);
     }
@@ -76,7 +76,7 @@ public class MatchTests
 
     using (Host h = new Host(2, "bob"))
     {
-      Assert.Contains("LabelRoundStatus: invited", h.Run("press DialogTitle/ButtonTwoPlayers", "press DialogMultiplayer/ButtonGamesList"));
+      Assert.Contains("LabelRoundStatus: invited", h.Run(Host.ToGamesList));
       string _out = h.Run("press DialogGamesList/Items/Gamealice-bob-1/ButtonSelect");
       Assert.Contains(h.Game.Localize("ReplayingOpponent"), _out);
       Assert.Equal("white", h.Get<BridgeAI>("Bridges/" + _pair).Owner);

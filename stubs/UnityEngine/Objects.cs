@@ -116,7 +116,6 @@ namespace UnityEngine
       return _c;
     }
 
-
     public static GameObject Find(string name)
     {
       foreach (GameObject _go in EngineLoop.objects.ToArray())
