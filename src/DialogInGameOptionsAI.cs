@@ -11,10 +11,12 @@ public class DialogInGameOptionsAI : MonoBehaviour
   }
 
   /// <summary>
-  /// Leaves the game for the title screen.
+  /// Leaves the game for the title screen: a shown score goes away and a match stops running here.
   /// </summary>
   public virtual void Back ()
   {
+    Game.DialogScore.Reset();
+    Game.GameHub.MultiPlayerGameRunning = false;
     ((ShowHideAI)GetComponent(typeof(ShowHideAI))).Hide();
     Game.DialogTitle.Show();
     Game.PlaySound("Theme");

@@ -21,10 +21,11 @@ public class DialogScoreAI : MonoBehaviour
   }
 
   /// <summary>
-  /// Hides the dialog and clears its figures; a shown dialog lets the game go on.
+  /// Hides the dialog and clears its figures and a total defeat; a shown dialog lets the game go on.
   /// </summary>
   public virtual void Reset ()
   {
+    TotalDefeat = false;
     foreach (string _color in new string[] { "white", "black" })
     {
       SetLabel("ScoreIslands" + _color, String.Empty);
@@ -80,8 +81,8 @@ public class DialogScoreAI : MonoBehaviour
 
     if (TotalDefeat || (_roundOver && Game.CurrentRound >= 3))
     {
-      Game.RemovePauseTask("DialogScoreAI: ShowScore");
       EndGame();
+      Game.RemovePauseTask("DialogScoreAI: ShowScore");
       yield break;
     }
 
@@ -95,6 +96,8 @@ public class DialogScoreAI : MonoBehaviour
     SetLabel("ScoreIslandsblack", _black.ToString());
     SetLabel("ScorePointswhite", Game.ResultsController.Points["white"].ToString());
     SetLabel("ScorePointsblack", Game.ResultsController.Points["black"].ToString());
+    // The next round is only for a round that is over.
+    ((UIButton)transform.Find("ButtonNewRound").GetComponent(typeof(UIButton))).isEnabled = _roundOver;
     ShowHide.Show();
 
     if (!_roundOver)

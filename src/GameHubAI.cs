@@ -160,7 +160,7 @@ public class GameHubAI : MonoBehaviour
 
   public virtual void QuitMatch (string MatchId)
   {
-    TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
+    TurnBasedMatch _match = Matches().Find(m => m.MatchId == MatchId);
     if (_match == null)
       return;
 
@@ -182,7 +182,7 @@ public class GameHubAI : MonoBehaviour
 
   public virtual void DeclineMatch (string MatchId)
   {
-    TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
+    TurnBasedMatch _match = Matches().Find(m => m.MatchId == MatchId);
     if (_match != null)
       TurnBasedService.Decline(_match);
   }

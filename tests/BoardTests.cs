@@ -113,6 +113,7 @@ public class BoardTests
       Assert.Equal(1, h.Game.CurrentRound);
       Assert.Empty(h.Game.Rules.GetOccupiedBridges("white"));
       Assert.Equal(3, h.White().NrOfCards());
+      Assert.Contains("HistoryText: Fisherman", h.Run("press ButtonEndTurn"));
     }
   }
 }

@@ -56,6 +56,8 @@ public class ScoringTests
       Assert.Contains("Make your last move!", _out);
       Assert.Contains("EndWinner: " + h.Game.Localize("Draw"), _out);
       Assert.Contains("sound: EndGame", _out);
+      Assert.DoesNotContain("ButtonEndTurn: pulses", _out);
+      Assert.Contains("ButtonEndTurn is disabled", h.Run("press ButtonEndTurn"));
       Assert.Equal(1, h.Game.ResultsController.Points["white"]);
       Assert.Equal("Shown", h.Get<ShowHideAI>("DialogEndGame").State);
     }
