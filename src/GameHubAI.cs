@@ -128,7 +128,7 @@ public class GameHubAI : MonoBehaviour
   /// </summary>
   public virtual void OpenMatch (string MatchId)
   {
-    TurnBasedMatch _match = Matches().Find(m => m.MatchId == MatchId);
+    TurnBasedMatch _match = LocalMatch(MatchId);
     if (_match == null)
       return;
 
@@ -160,7 +160,7 @@ public class GameHubAI : MonoBehaviour
 
   public virtual void QuitMatch (string MatchId)
   {
-    TurnBasedMatch _match = Matches().Find(m => m.MatchId == MatchId);
+    TurnBasedMatch _match = LocalMatch(MatchId);
     if (_match == null)
       return;
 
@@ -182,7 +182,7 @@ public class GameHubAI : MonoBehaviour
 
   public virtual void DeclineMatch (string MatchId)
   {
-    TurnBasedMatch _match = Matches().Find(m => m.MatchId == MatchId);
+    TurnBasedMatch _match = LocalMatch(MatchId);
     if (_match != null)
       TurnBasedService.Decline(_match);
   }
@@ -192,6 +192,14 @@ public class GameHubAI : MonoBehaviour
     TurnBasedMatch _match = TurnBasedService.LoadMatch(MatchId);
     if (_match != null)
       TurnBasedService.Remove(_match, LocalPlayerId);
+  }
+
+  /// <summary>
+  /// A match of the local player's list, or null.
+  /// </summary>
+  public virtual TurnBasedMatch LocalMatch (string MatchId)
+  {
+    return TurnBasedService.Matches(LocalPlayerId).Find(m => m.MatchId == MatchId);
   }
 
   public virtual List<TurnBasedMatch> Matches ()
