@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -34,8 +35,8 @@ public class CardAI : MonoBehaviour, SerializableGameObject
     Hashtable _props = new Hashtable();
     _props["Name"] = name;
     _props["Parent"] = transform.parent.name;
-    _props["Position"] = "(" + transform.position.x + "," + transform.position.y + "," + transform.position.z + ")";
-    _props["EulerAngles"] = "(" + transform.eulerAngles.x + "," + transform.eulerAngles.y + "," + transform.eulerAngles.z + ")";
+    _props["Position"] = String.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", transform.position.x, transform.position.y, transform.position.z);
+    _props["EulerAngles"] = String.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z);
     _props["CardStatus"] = CardStatus;
     return _props;
   }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 [System.Serializable]
@@ -1383,9 +1384,9 @@ public class GameAI : MonoBehaviour, SerializableGameObject
   public virtual Vector3 String2Vector3 (string rString)
   {
     string[] temp = rString.Substring(1, rString.Length-2).Split(',');
-    float x = float.Parse(temp[0]);
-    float y = float.Parse(temp[1]);
-    float z = float.Parse(temp[2]);
+    float x = float.Parse(temp[0], CultureInfo.InvariantCulture);
+    float y = float.Parse(temp[1], CultureInfo.InvariantCulture);
+    float z = float.Parse(temp[2], CultureInfo.InvariantCulture);
     Vector3 rValue = new Vector3(x, y, z);
     return rValue;
   }

@@ -18,8 +18,7 @@ public class GameHubEvents : MonoBehaviour
 		GameStateManager = (GameStateManagerAI)FindObjectOfType(typeof(GameStateManagerAI));
 		DialogMultiPlayerShowHide = (ShowHideAI)GameObject.Find("DialogMultiplayer").GetComponent(typeof(ShowHideAI));
 		DialogEndGame = (DialogEndGameAI)GameObject.Find("DialogEndGame").GetComponent(typeof(DialogEndGameAI));
-		// These subscriptions are never removed, so the static events keep this object reachable
-		// after it is destroyed.
+		// The static events keep these subscriptions until OnDestroy removes them.
 		GameHubAI.OnNewMatchLoaded += OnNewMatchLoaded;
 		GameHubAI.OnExistingMatchLoaded += OnExistingMatchLoaded;
 		GameHubAI.OnAuthenticationComplete += OnAuthenticationComplete;
@@ -28,6 +27,18 @@ public class GameHubEvents : MonoBehaviour
 		GameHubAI.OnShowScore+=OnShowScore;
 		GameHubAI.OnMatchDeclined+=OnMatchDeclined;
 		GameHubAI.OnOtherPlayerJoined += OnOtherPlayerJoined;
+	}
+	
+	public virtual void OnDestroy ()
+	{
+		GameHubAI.OnNewMatchLoaded -= OnNewMatchLoaded;
+		GameHubAI.OnExistingMatchLoaded -= OnExistingMatchLoaded;
+		GameHubAI.OnAuthenticationComplete -= OnAuthenticationComplete;
+		GameHubAI.OnPicturesLoaded -= OnPicturesLoaded;
+		GameHubAI.OnMatchEnded -= OnMatchEnded;
+		GameHubAI.OnShowScore-=OnShowScore;
+		GameHubAI.OnMatchDeclined-=OnMatchDeclined;
+		GameHubAI.OnOtherPlayerJoined -= OnOtherPlayerJoined;
 	}
 	
 	public virtual void OnShowScore ()

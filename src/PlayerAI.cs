@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -74,16 +75,14 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
    }
    
    /// <summary>
-   /// Only the keys listed here are checked. Side, PlayerID and AIProfileSpriteName are read
-   /// without that check, so if any is absent the exception is swallowed and the fields assigned
-   /// before it keep their new values.
+   /// Every key read here is checked first, so a set with an absent key changes nothing.
    /// </summary>
    public virtual void Deserialize(Hashtable Props)
    {
        try {
          if (Game.PropertySetComplete(new string[] {"Position","EulerAngles","Parent","Color","NrSelectedCards","ProfileName",
                 "CardPlayedInTurn","CardDiscardedInTurn","MadeFinalMove","AIReach","AIProfileActions","AIProfileNumber","AIProfileName",  
-                "AIProfileRelevancies"},Props))
+                "AIProfileRelevancies","Side","PlayerID","AIProfileSpriteName"},Props))
          {
                 transform.position = Game.String2Vector3((string)Props["Position"]);
                 transform.eulerAngles = Game.String2Vector3((string)Props["EulerAngles"]);
@@ -165,21 +164,22 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
    /// <summary>
    /// Loops until every selected card has had a discard started; each DiscardCard decrements
    /// NrSelectedCards synchronously before its first yield, so one pass normally empties the count.
-   /// If the count is already positive with no card marked Selected, no pass can lower it.
+   /// A pass that finds no selected card ends the loop.
    /// </summary>
    public virtual void DiscardSelectedCards()
    {
        while (true)
        {
+           bool _started = false;
            foreach (Transform  _child in transform)
            {
              GameObject _card = _child.gameObject;
              CardAI _cardAI = (CardAI)_card.GetComponent(typeof(CardAI));
              // DiscardCard reparents the card to the discard pile before yielding, which changes
              // this transform's children while they are being enumerated.
-             if (_cardAI.Selected == true) StartCoroutine(DiscardCard(_card));
+             if (_cardAI.Selected == true) { StartCoroutine(DiscardCard(_card)); _started = true; }
            }
-           if (NrSelectedCards <= 0) break; 
+           if (NrSelectedCards <= 0 || !_started) break; 
         }
     }
    
@@ -290,8 +290,8 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
        var _props = new Hashtable();
        try {
                _props["Name"] = name;
-               _props["Position"] = ("(" + transform.position.x + "," + transform.position.y + "," + transform.position.z + ")");
-               _props["EulerAngles"] = ("(" + transform.eulerAngles.x + "," + transform.eulerAngles.y + "," + transform.eulerAngles.z + ")");
+               _props["Position"] = string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", transform.position.x, transform.position.y, transform.position.z);
+               _props["EulerAngles"] = string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z);
                // Throws if there is no parent; the catch then returns only the keys set before
                // this line.
                _props["Parent"] = transform.parent.name;
@@ -308,8 +308,8 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
                _props["AIProfileNumber"] = AIProfileNumber;
                _props["AIProfileActions"] = AIProfileActions != null ? AIProfileActions : string.Empty;
                _props["AIProfileRelevancies"] = AIProfileRelevancies;
-               _props["AIProfileName"] = AIProfileName;
-               _props["AIProfileSpriteName"] = AIProfileSpriteName;
+               _props["AIProfileName"] = AIProfileName != null ? AIProfileName : string.Empty;
+               _props["AIProfileSpriteName"] = AIProfileSpriteName != null ? AIProfileSpriteName : string.Empty;
               } catch(Exception ) {}
        return _props;
    }
@@ -435,6 +435,7 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
             _cardAI.Selected = false;
             _cardPos += 1;
         }
+        NrSelectedCards = 0;
         yield return new WaitForSeconds(1);
         Game.RemovePauseTask("PLAYERAI:SHOWCARDS"); 
     }

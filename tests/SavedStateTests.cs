@@ -29,6 +29,7 @@ public class SavedStateTests
       _board = Board(h);
       _card = h.White().transform.GetChild(0).name;
       _position = h.Get<Transform>(_card).position;
+      h.Run("click " + h.White().transform.GetChild(1).name + "/Front");
       _state = h.Game.GameStateManager.GetState(h.Game.ReplaySteps);
     }
 
@@ -39,6 +40,10 @@ public class SavedStateTests
       Assert.Equal("G:123", h.Black().PlayerID);
       Assert.Equal(_position, h.Get<Transform>(_card).position);
       Assert.Equal("white", h.Game.IslandsController.Owner("A"));
+
+      // A hand shown after loading has no card selected, so the count saved with a selection is cleared.
+      h.Game.StartCoroutine(h.Game.GameStateManager.LoadMatch(_state));
+      Assert.Equal(0, h.White().NrSelectedCards);
     }
   }
 

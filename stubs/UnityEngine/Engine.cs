@@ -67,9 +67,10 @@ namespace UnityEngine
     public static int FrameCount;
     public static List<Exception> Errors = new List<Exception>();
 
-    /// Empties the scene and the clock, for a new scene in the same process.
+    /// Empties the scene and the clock, for a new scene in the same process; its behaviours get OnDestroy.
     public static void Clear()
     {
+      foreach (MonoBehaviour _b in Behaviours()) Call(_b, "OnDestroy");
       foreach (GameObject _go in objects) _go.destroyed = true;
       objects.Clear(); coroutines.Clear(); pendingStart.Clear(); destroys.Clear(); Errors.Clear();
       Started = false; FrameCount = 0; Time.now = 0;
