@@ -61,7 +61,7 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
            NrSelectedCards--;
            // Returns the card to the hand line at 5.8 times Side times Spacer, the same X that
            // ShowCards uses.
-           LeanTween.moveX(Card.gameObject,5.8f*Side*Spacer,0.7f,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeOutCirc});
+           LeanTween.moveX(Card,5.8f*Side*Spacer,0.7f,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeOutCirc});
            Game.RemoveReplayStep(Card.name);
        }
    }
@@ -125,7 +125,7 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
            LeanTween.rotateY(Card,Game.Discarded.GetNewRotation(),.75f,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeOutCirc});
            _cardAI.Selected = false;
            _cardAI.CardStatus = "Discarded";
-           Card.transform.parent = Game.Discarded.gameObject.transform;
+           Card.transform.parent = Game.Discarded.transform;
            NrSelectedCards--;
            Game.BridgesController.HighlightBridges();
            Game.Discarded.Highlight();
@@ -198,7 +198,7 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
        if (NrOfCards() < 5)
        {
            ((CardAI)Card.GetComponent(typeof(CardAI))).CardStatus = "PlayerCard";
-           Card.transform.parent = gameObject.transform;
+           Card.transform.parent = transform;
            Game.Deck.ShowCardsInDeck();
            ShowCards();
            yield return new WaitForSeconds(1f);
@@ -232,7 +232,6 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
    
    public virtual void DisableCards()
    {
-       int _wee = 0;
        foreach (Transform _child in transform)
        {
               GameObject _card = _child.gameObject;
@@ -241,20 +240,17 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
               // The mask is shown over each card and all selections are cleared, which keeps
               // NrSelectedCards at zero to match.
               _cardAI.Mask.SetActive(true);
-              _wee++;
        }
        NrSelectedCards = 0;
    }
 
    public virtual void EnableCards()
    {
-       int _wee = 0;
        foreach (Transform _child in transform)
        {
               GameObject _card = _child.gameObject;
               CardAI _cardAI = (CardAI)_card.GetComponent(typeof(CardAI));
               _cardAI.Mask.SetActive(false);
-              _wee ++;
        }
    }
 
@@ -281,7 +277,7 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
            NrSelectedCards++;
            // A selected card slides inward to 5.2 times Side. Spacer is not applied here, unlike
            // the deselect position.
-           LeanTween.moveX(Card.gameObject, 5.2f*Side,.7f,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeOutCubic});
+           LeanTween.moveX(Card, 5.2f*Side,.7f,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeOutCubic});
        }
    }
    
@@ -383,7 +379,7 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
         Show(false);
    }
 
-   public virtual void Show(object ResumingMatch)
+   public virtual void Show(bool ResumingMatch)
    {
        ShowName();
        StartCoroutine(ShowCards(ResumingMatch));
@@ -391,9 +387,7 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
 
    public virtual void ShowName()
    {
-        UILabel _label = null;
-        // _label is always null here, so the label is looked up on every call.
-        if (_label == null) _label = (UILabel)GameObject.Find("Player"+Color+"Name").GetComponent(typeof(UILabel));
+        UILabel _label = (UILabel)GameObject.Find("Player"+Color+"Name").GetComponent(typeof(UILabel));
         _label.text = ProfileName;
    }
 
@@ -402,36 +396,35 @@ public class PlayerAI : MonoBehaviour, SerializableGameObject
        StartCoroutine(ShowCards(false));
    }
    
-   public  virtual IEnumerator ShowCards(object ResumingMatch)
+   public  virtual IEnumerator ShowCards(bool ResumingMatch)
     {
         Game.AddPauseTask("PLAYERAI:SHOWCARDS");        
         // Per-slot Y rotation, mirrored by Side; it has five entries, matching SlotPositions, so a
         // hand larger than five would index past both arrays.
-        var _cardCoord = new int[]{186,183,180,-183,-186}; 
+        var _slotAnglesY = new int[]{186,183,180,-183,-186}; 
         int _cardPos = 0;
-        Transform[] _sortedChildren = null;
         // Cards are laid out in descending CardName order, so slot 0 always holds the highest name
         // regardless of draw order.
-        _sortedChildren =gameObject.transform.Cast<Transform>().OrderByDescending(t => t.GetComponent<CardAI>().CardName).ToArray();
-        float _zPos = 180;
+        Transform[] _sortedChildren = transform.Cast<Transform>().OrderByDescending(t => t.GetComponent<CardAI>().CardName).ToArray();
+        float _angleZ = 180;
         // A zero Z rotation is used for the single-player black hand and for any multiplayer hand
         // not owned by the local player; every other hand rotates to 180.
-        if (Game.Mode == GameAI.GameMode.SinglePlayer && Color == "black") _zPos = 0;
-        if (Game.Mode == GameAI.GameMode.MultiPlayer && PlayerID != Game.GameHub.LocalPlayerId) _zPos = 0;
+        if (Game.Mode == GameAI.GameMode.SinglePlayer && Color == "black") _angleZ = 0;
+        if (Game.Mode == GameAI.GameMode.MultiPlayer && PlayerID != Game.GameHub.LocalPlayerId) _angleZ = 0;
         foreach (Transform  _child in _sortedChildren)
         {
             GameObject _card = _child.gameObject;
             CardAI _cardAI = (CardAI)_card.GetComponent(typeof(CardAI));
-            int _wait = 1;
+            int _duration = 1;
             // When resuming a match, the tween time is zero so cards snap into place instead of
             // animating.
-            if (Convert.ToBoolean(ResumingMatch)) _wait = 0;
+            if (ResumingMatch) _duration = 0;
             // Slot X is scaled by Side, which mirrors the hand to the other edge of the board, and
             // by Spacer for the wider layout; each card starts 0.1 seconds after the previous one.
-            LeanTween.move(_card,new Vector3 (SlotPositions[_cardPos].x*Side*Spacer, SlotPositions[_cardPos].y, SlotPositions[_cardPos].z),_wait,
+            LeanTween.move(_card,new Vector3 (SlotPositions[_cardPos].x*Side*Spacer, SlotPositions[_cardPos].y, SlotPositions[_cardPos].z),_duration,
                 new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeOutCubic,"delay",_cardPos * 0.1f});
-            LeanTween.rotateZ(_card,_zPos,_wait,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeInOutCubic});
-            LeanTween.rotateY(_card,_cardCoord[_cardPos]*Side,_wait,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeInOutCubic});
+            LeanTween.rotateZ(_card,_angleZ,_duration,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeInOutCubic});
+            LeanTween.rotateY(_card,_slotAnglesY[_cardPos]*Side,_duration,new object[]{"useEstimatedTime",false,"ease",LeanTweenType.easeInOutCubic});
             _cardAI.Selected = false;
             _cardPos += 1;
         }
