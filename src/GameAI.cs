@@ -135,8 +135,7 @@ public class GameAI : MonoBehaviour, SerializableGameObject
 
     if (Obj != null)
     {
-        string ObjectName = null;
-        ObjectName = Obj.name;
+        string ObjectName = Obj.name;
 
         // ReplayLastState keeps the steps from before this append. For example, "CA" plus "H" on
         // object B gives "CA,HB", with ReplayLastState "CA".
@@ -202,21 +201,21 @@ public class GameAI : MonoBehaviour, SerializableGameObject
 
       String[] _steps = ReplaySteps.Split(new char[] { ',' });
       AddPauseTask("GameAI: Replay");
-      foreach (var i in _steps)
+      foreach (var _step in _steps)
       {
-          if (i == String.Empty || i == ",")
+          if (_step == String.Empty || _step == ",")
           {
               continue;
           }
 
-          _action = i.Substring(0, 1);
+          _action = _step.Substring(0, 1);
           GameObject _obj = null;
 
           if (_action == "C" || _action == "H")
           {
               // Objects are looked up by name, so recorded names must stay unique in the scene. A
               // step whose object no longer exists is skipped without waiting.
-              _obj = GameObject.Find(i.Substring(1));
+              _obj = GameObject.Find(_step.Substring(1));
               if (_obj != null)
               {
                   if (_action == "C")
@@ -241,13 +240,13 @@ public class GameAI : MonoBehaviour, SerializableGameObject
               ButtonEndTurn.EndTurn();
           }
 
-          int _maxWait1 = 0;
+          int _maxWait = 0;
           // The replay holds its own "GameAI: Replay" task, so more than one task means another
           // action is still running. Each step waits at most 5 seconds for it.
-          while (NrPauseTasks > 1 && _maxWait1 < 5)
+          while (NrPauseTasks > 1 && _maxWait < 5)
           {
               yield return new WaitForSeconds(1);
-              _maxWait1 ++;
+              _maxWait ++;
           }
       }
 
@@ -299,7 +298,7 @@ public class GameAI : MonoBehaviour, SerializableGameObject
     if (Mode == GameMode.MultiPlayer && CurrentPlayer.PlayerID != GameHub.LocalPlayerId && !Replaying)
         return;
 
-    if (_cardAI.CardStatus == "PlayerCard" && ((PlayerAI)_cardAI.gameObject.transform.parent.GetComponent(typeof(PlayerAI))).Color == CurrentPlayer.Color)
+    if (_cardAI.CardStatus == "PlayerCard" && ((PlayerAI)_cardAI.transform.parent.GetComponent(typeof(PlayerAI))).Color == CurrentPlayer.Color)
     {
       PlaySound("Card");
 
@@ -359,10 +358,10 @@ public class GameAI : MonoBehaviour, SerializableGameObject
     } else if (_cardAI.CardStatus == "Deck" )
     {
         PlaySound("Draw");
-        GameObject _card2 = Deck.DrawCard();
-        StartCoroutine(CurrentPlayer.DrawCard(_card2));
+        GameObject _drawnCard = Deck.DrawCard();
+        StartCoroutine(CurrentPlayer.DrawCard(_drawnCard));
         // Recorded after the draw because the deck card is known only once drawn.
-        AddReplayStep("C", _card2);
+        AddReplayStep("C", _drawnCard);
         BridgesController.HighlightNone ();
         Discarded.Highlight();
     }
@@ -621,9 +620,7 @@ public class GameAI : MonoBehaviour, SerializableGameObject
           HighlightAI _highlight = (HighlightAI)Highlight.GetComponent(typeof(HighlightAI));
           // Set before the bridge is changed so discarding is no longer allowed this turn.
           CurrentPlayer.CardPlayedInTurn = true;
-          BridgeAI _bridge = null;
-
-          _bridge = (BridgeAI)_highlight.transform.parent.GetComponent(typeof(BridgeAI));
+          BridgeAI _bridge = (BridgeAI)_highlight.transform.parent.GetComponent(typeof(BridgeAI));
 
           if (_highlight.State == "occupy")
           {
@@ -688,11 +685,6 @@ public class GameAI : MonoBehaviour, SerializableGameObject
     while (Paused)
     {
       yield return new WaitForSeconds(1);
-    }
-
-    while (Paused)
-    {
-      yield return new WaitForSeconds(1.0f);
     }
 
     // No computer move on a brand-new game.
@@ -1079,11 +1071,11 @@ public class GameAI : MonoBehaviour, SerializableGameObject
       StartCoroutine(Message.Converse(Msg, 1.5f, "Ready"));
 
     GameObject[] _cards = GameObject.FindGameObjectsWithTag("Card");
-    foreach (var i in _cards)
+    foreach (var _card in _cards)
     {
-      CardAI _cardAI = (CardAI)i.GetComponent(typeof(CardAI));
+      CardAI _cardAI = (CardAI)_card.GetComponent(typeof(CardAI));
       _cardAI.CardStatus = "Deck";
-      i.transform.parent = Deck.transform;
+      _card.transform.parent = Deck.transform;
     }
 
     if (Mode == GameMode.SinglePlayer)
@@ -1122,11 +1114,11 @@ public class GameAI : MonoBehaviour, SerializableGameObject
         ReplaySteps = String.Empty;
  
         GameObject[] _cards = GameObject.FindGameObjectsWithTag("Card");
-        foreach (var i in _cards)
+        foreach (var _card in _cards)
         {
-            CardAI _cardAI = (CardAI)i.GetComponent(typeof(CardAI));
+            CardAI _cardAI = (CardAI)_card.GetComponent(typeof(CardAI));
             _cardAI.CardStatus = "Deck";
-            i.transform.parent = Deck.transform;
+            _card.transform.parent = Deck.transform;
         }
 
         // ---------------------------------------------------------------------
@@ -1383,12 +1375,11 @@ public class GameAI : MonoBehaviour, SerializableGameObject
   /// </summary>
   public virtual Vector3 String2Vector3 (string rString)
   {
-    string[] temp = rString.Substring(1, rString.Length-2).Split(',');
-    float x = float.Parse(temp[0], CultureInfo.InvariantCulture);
-    float y = float.Parse(temp[1], CultureInfo.InvariantCulture);
-    float z = float.Parse(temp[2], CultureInfo.InvariantCulture);
-    Vector3 rValue = new Vector3(x, y, z);
-    return rValue;
+    string[] _parts = rString.Substring(1, rString.Length-2).Split(',');
+    float x = float.Parse(_parts[0], CultureInfo.InvariantCulture);
+    float y = float.Parse(_parts[1], CultureInfo.InvariantCulture);
+    float z = float.Parse(_parts[2], CultureInfo.InvariantCulture);
+    return new Vector3(x, y, z);
   }
 
   public virtual void Update ()

@@ -131,7 +131,7 @@ public class GameHubEvents : MonoBehaviour
 		}
 		else
 		{
-		  StartCoroutine(Game.GameStateManager.LoadMatch(Encoding.UTF8.GetString(Game.GameHub.match.Data)));
+		  StartCoroutine(Game.GameStateManager.LoadMatch(_data));
 		  Game.DialogScore.ShowScore();
 		}
 	  }
